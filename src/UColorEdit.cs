@@ -757,4 +757,112 @@ public class UColorEdit : UControl {
 		rectF = r;
 		this.bg.Graphics.DrawString(str, this.Font, Brushes.Black, rectF);
 	}
+
+//	凡例（色見本）表示
+	private void MihonDisp(int vInd, int hInd, bool select) {
+		ColorAry ar = (ColorAry)this.colorAry[vInd];
+		Rectangle r = new Rectangle(this.Padding.Left + (UColorEdit.HMGN + UColorEdit.MHNSZ) * hInd,
+		 (UColorEdit.VMGN + UColorEdit.MHNSZ) * vInd + UColorEdit.VMGN + this.Padding.Top + UColorEdit.HEADHGT,
+		 UColorEdit.MHNSZ, UColorEdit.MHNSZ);
+		Graphics gra = this.bg.Graphics;
+		gra.FillRectangle(new SolidBrush(((View.VColorSet)this.vcSet).GetColor((CKEY)ar.key, (short)hInd)), r);
+		Color c;
+		if (this.selInd == vInd * 10 + hInd) {
+			c = Color.Red;
+		} else if (select) {
+			c = Color.Orange;
+		} else {
+			c = Color.Black;
+		}
+		Pen p = new Pen(c, 2.0f);
+		gra.DrawRectangle(p, r);
+	}
+
+//	選択色（戻す色）表示
+	private void SColDisp(bool select) {
+		Graphics gra = this.bg.Graphics;
+		Rectangle r = new Rectangle(this.Padding.Left + UColorEdit.PWID - UColorEdit.MWID,
+		 HEADHGT - UColorEdit.MHGT + this.Padding.Top, UColorEdit.MWID, UColorEdit.MHGT);
+		// The colour to restore is taken when an entry is newly chosen, before any preview.
+		if (this.selInd >= 0 && this.selInd != this.sColInd) {
+			this.sColInd = this.selInd;
+			this.sColor = this.GetSelColor();
+			this.setColor = this.sColor;
+		}
+		Color c;
+		if (this.selInd < 0) {
+			c = this.BackColor;
+		} else {
+			c = this.sColor;
+		}
+		gra.FillRectangle(new SolidBrush(c), r);
+		gra.DrawRectangle(Pens.Black, r);
+		if (select) {
+			if (this.selInd < 0) {
+				this.TextDisp(gra, "未選択", r);
+			} else {
+				this.TextDisp(gra, "戻す", r);
+				this.ArrowDisp(gra, false, r);
+			}
+		}
+	}
+
+	private int sColInd = -1;
+	private Color sColor;
+	private Color setColor;
+
+	private Color GetSelColor() {
+		ColorAry ar = (ColorAry)this.colorAry[this.selInd / 10];
+		return ((View.VColorSet)this.vcSet).GetColor((CKEY)ar.key, (short)(this.selInd % 10));
+	}
+
+//	選択中の凡例に色を入れて通知
+	private void PutColor(Color c) {
+		if (this.selInd < 0) {
+			return;
+		}
+		int i = this.selInd / 10;
+		int j = this.selInd % 10;
+		ColorAry ar = (ColorAry)this.colorAry[i];
+		View.VColorSet cs = (View.VColorSet)this.vcSet;
+		cs.SetColor((CKEY)ar.key, (short)j, c);
+		this.MihonDisp(i, j, false);
+		SendParam sp = (SendParam)this.sPrm;
+		sp.send = SendCode.ACT;
+		sp.act = ActCode.SEL;
+		sp.item = ar.key;
+		sp.cond = j;
+		this.dSend(sp);
+	}
+
+	private void SetPaletColor() {
+		if (this.selInd < 0) {
+			return;
+		}
+		this.setColor = this.paletColor;
+		this.PutColor(this.setColor);
+	}
+
+	private void RestoreColor() {
+		if (this.selInd < 0) {
+			return;
+		}
+		this.setColor = this.sColor;
+		this.PutColor(this.setColor);
+	}
+
+	private void SendColor(Color c) {
+		this.PutColor(c);
+	}
+
+	private void SendSetColor() {
+		this.PutColor(this.setColor);
+	}
+
+	private void Close() {
+		SendParam sp = (SendParam)this.sPrm;
+		sp.send = SendCode.ACT;
+		sp.act = ActCode.CLS;
+		this.dSend(sp);
+	}
 }

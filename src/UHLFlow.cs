@@ -2,9 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Text;
-using Shortcut;
-using StrSet;
-using DrawSetter;
+using View;
 
 public class UHLFlow : UHelpLink {
 	private static int MAXHGT = 400;

@@ -4,9 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Text;
 using System.Collections;
-using Shortcut;
-using StrSet;
-using DrawSetter;
+using View;
 
 public partial class UHelpLink : UControl {
 	// *****************
@@ -225,6 +223,9 @@ public partial class UHelpLink : UControl {
 				case (int)EUBtn.SCR:
 					ItemDisp(mmInd, true);
 					bg.Render();
+					break;
+				case (int)EUBtn.CLOSE:
+					PushBtn(mmInd);
 					break;
 				default:
 					if(mmInd >= 0){

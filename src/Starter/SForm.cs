@@ -12,6 +12,8 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.IO;
 using MBox = System.Windows.Forms.MessageBox;
+using V;
+using View;
 
 namespace Starter {
 	public partial class SForm : Form {
@@ -27,11 +29,11 @@ namespace Starter {
 		private static int FL_ARW = 10;
 		private static string[] GP_INARY = new string[] { "提出", "法人", "資本金", "所在地", "代表者" };
 		private static string NAME = "対税理士革命";
-		private static string ROOT = (Application.StartupPath+"\\");
+		private static string ROOT = (Application.StartupPath+Path.DirectorySeparatorChar);
 
 		//自プログラムファイル付属で含まれている引数（処理中に不変）
-		private static string DATAFRD = ROOT + "data\\";
-		private static string PICFRD = ROOT + "pic\\";
+		private static string DATAFRD = ROOT + "data" + Path.DirectorySeparatorChar;
+		private static string PICFRD = ROOT + "pic" + Path.DirectorySeparatorChar;
 		private static string COMSET = DATAFRD + "data.bin";
 		private static string SETFILE = DATAFRD + "setting.ini";
 		private static string EXT = ".jpg";

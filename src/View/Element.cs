@@ -9,7 +9,7 @@ namespace View {
 		/// Initial slot count per CKEY category; indexed by (int)key, so it must hold at least
 		/// CKEY.MAX entries.
 		/// </summary>
-		static readonly int[] CMAXARY = new int[]{ 3,6,4,6,6 };
+		static readonly int[] CMAXARY = new int[]{ 3,6,4,6,6,5 };
 		Color[][] colorAry;
 		public VColorSet(int id) {
 			int i;
@@ -93,7 +93,7 @@ namespace View {
 		/// <summary>
 		/// Setting is the item type regardless of content.
 		/// </summary>
-		public short GetType(){return (short)ModeType.Setting;}
+		public short GetType(){return (short)ModeType.SET;}
 		public int GetID(){return 0;}
 		public void SetString( string v,short ind ){
 			if( strHash.ContainsKey(ind) )

@@ -1,0 +1,17 @@
+using System.Collections;
+using Starter;
+using Xunit;
+
+public class StartTests {
+	[Fact]
+	public void FormOpensOnTheCoverWithTheDataInItsLists() {
+		using (SForm f = T.NewForm()) {
+			Assert.Equal("START", T.Get(f, "iMode").ToString());
+			UControl[] lists = (UControl[])T.Get(f, "uilAry");
+			Assert.Equal(new[] { 3, 5, 3 }, new[] { (int)T.Get(lists[0], "itemCnt"), (int)T.Get(lists[1], "itemCnt"), (int)T.Get(lists[2], "itemCnt") });
+			ArrayList disp = (ArrayList)T.Get(f, "dispAry");
+			Assert.Equal(-1, ((IDisp)disp[0]).GetID());	//次へ
+			Assert.Equal("はじめに", T.Get(T.Get(f, "uFixHL"), "title"));
+		}
+	}
+}
