@@ -17,7 +17,15 @@ if(bg!=null){
 	bg.Dispose();
 }//if
 Rectangle r=new Rectangle(0,0,Math.Max(Width,1),Math.Max(Height,1));
-bg=BufferedGraphicsManager.Current.Allocate(CreateGraphics(),r);
+// Until the window exists the buffer renders into a scratch bitmap, so that no handle is made
+// before the control has its parent.
+Graphics g=IsHandleCreated?CreateGraphics():Graphics.FromImage(new Bitmap(1,1));
+bg=BufferedGraphicsManager.Current.Allocate(g,r);
+}//-------------------------------------------
+protected override void OnHandleCreated(EventArgs e){
+base.OnHandleCreated(e);
+BufferedGraphicsUpdate();
+AllDisp();
 }//-------------------------------------------
 private void UC_MouseDown(object sender,System.Windows.Forms.MouseEventArgs e){
 // The control takes the focus so that the item lists receive their Up/Down keys.

@@ -6,6 +6,9 @@ using System.Reflection;
 using System.Windows.Forms;
 using Starter;
 
+// WinForms and GDI+ are not for several threads at once.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 // Test helper: builds the form as Main does, with its data folder pointed at the test output
 // (the test host, not Starter.exe, is the running program), and reaches its private members.
 static class T {
@@ -20,7 +23,7 @@ static class T {
 		Set(typeof(SForm), "SETFILE", DIR + "data" + Path.DirectorySeparatorChar + "setting.ini");
 		File.Delete(DIR + "data" + Path.DirectorySeparatorChar + "setting.ini");
 		SForm f = new SForm(null);
-		f.CreateControl();
+		f.Show();
 		return f;
 	}
 
