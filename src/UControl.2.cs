@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 public partial class UControl{
+private static Bitmap scratch=new Bitmap(1,1);
 //---------------------------------------------------------------------------
 protected void DoStart(){
 // Every control starts with empty parameters, no item under the mouse and a back buffer of its
@@ -19,7 +20,7 @@ if(bg!=null){
 Rectangle r=new Rectangle(0,0,Math.Max(Width,1),Math.Max(Height,1));
 // Until the window exists the buffer renders into a scratch bitmap, so that no handle is made
 // before the control has its parent.
-Graphics g=IsHandleCreated?CreateGraphics():Graphics.FromImage(new Bitmap(1,1));
+Graphics g=IsHandleCreated?CreateGraphics():Graphics.FromImage(scratch);
 bg=BufferedGraphicsManager.Current.Allocate(g,r);
 }//-------------------------------------------
 protected override void OnHandleCreated(EventArgs e){
