@@ -339,10 +339,14 @@ namespace Starter {
 			VFileSet fs = (VFileSet)fileSet;
 			string pth = PICFRD + fs.GetString((short)IK_FIL.PATH) + EXT;
 			Image img = Image.FromStream(new MemoryStream(File.ReadAllBytes(pth)));
-			g.DrawImage(img, new Rectangle(0, 0, img.Width, img.Height));
+			//ページは倍の解像度の画像に描いてから印刷する（Monoの印刷では枠に入れた文字が切り落とされる）
+			Bitmap page = new Bitmap(img.Width * 2, img.Height * 2);
+			Graphics pg = Graphics.FromImage(page);
+			pg.ScaleTransform(2f, 2f);
+			pg.DrawImage(img, new Rectangle(0, 0, img.Width, img.Height));
 
 			foreach (IDisp d in fs.dispAry[(int)Disp.TXT]) {
-				DispString(g, !String.IsNullOrEmpty(d.GetString(0)), GetComIn(d.GetID()), d.GetRect(), Color.Black);
+				DispString(pg, !String.IsNullOrEmpty(d.GetString(0)), GetComIn(d.GetID()), d.GetRect(), Color.Black);
 			}
 			VSelInput vs = (VSelInput)((VComInput)comIn).vSel;
 			vs.SetFile(fs.GetID().ToString());
@@ -350,18 +354,21 @@ namespace Starter {
 			for (int i = 0; i < sl.Count; ++i) {
 				IDisp d = (IDisp)sl[i];
 				object o = vs.GetValue(i);
-				if (o != null) DispString(g, !String.IsNullOrEmpty(d.GetString(0)), o.ToString(), d.GetRect(), Color.Black);
+				if (o != null) DispString(pg, !String.IsNullOrEmpty(d.GetString(0)), o.ToString(), d.GetRect(), Color.Black);
 			}
 			Pen p = new Pen(Color.Black, 2f);
 			foreach (IDisp d in fs.dispAry[(int)Disp.CHK]) {
 				if (GetCheckIn(d, fs.GetID()) <= 0) continue;
 				Rectangle r = d.GetRect();
 				if (!String.IsNullOrEmpty(d.GetString(0))) {
-					g.DrawLines(p, new Point[] { new Point(r.X, r.Y + r.Height / 2), new Point(r.X + r.Width / 3, r.Bottom), new Point(r.Right, r.Y) });
+					pg.DrawLines(p, new Point[] { new Point(r.X, r.Y + r.Height / 2), new Point(r.X + r.Width / 3, r.Bottom), new Point(r.Right, r.Y) });
 				} else {
-					g.DrawEllipse(p, r);
+					pg.DrawEllipse(p, r);
 				}
 			}
+			pg.Dispose();
+			g.DrawImage(page, new Rectangle(0, 0, img.Width, img.Height));
+			page.Dispose();
 		}
 	}
 }
