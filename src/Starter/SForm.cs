@@ -1179,7 +1179,7 @@ namespace Starter {
 						break;
 					case InMode.FILE:
 						InModeToFile(next);
-						if (s) TLPSetWid(1, sImg.Width);
+						if (s && iMode == InMode.FILE) TLPSetWid(1, sImg.Width);
 						PLInput.Focus();
 						break;
 				}

@@ -40,4 +40,18 @@ public class FileTests {
 			Assert.Equal("事業の種類", T.Get(fl, "title"));
 		}
 	}
+
+	[Fact]
+	public void NoDocumentWithAPictureLeadsBackToTheCover() {
+		using (SForm f = T.NewForm()) {
+			T.Set(typeof(SForm), "PICFRD", T.DIR + "nopic" + System.IO.Path.DirectorySeparatorChar);
+			try {
+				T.Call(f, "ChangeMode", T.Get(f, "iMode").GetType().GetField("COMIN").GetValue(null), (short)4, true);
+				T.Call(f, "TSBUniqClick", ((ToolStrip)T.Get(f, "TSInput")).Items[2], null);	//次へ
+				Assert.Equal("START", T.Get(f, "iMode").ToString());
+			} finally {
+				T.Set(typeof(SForm), "PICFRD", T.DIR + "pic" + System.IO.Path.DirectorySeparatorChar);
+			}
+		}
+	}
 }
