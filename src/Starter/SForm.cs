@@ -1094,7 +1094,7 @@ namespace Starter {
 
 		private void InputNextFocus(bool next) {
 			int n;
-			int w = (dispAry.Count-2);
+			int w = Math.Max(dispAry.Count-2, 0);
 			int d = 1;
 			if (!next) d = -d;
 			n = CBInput.TabIndex + d;

@@ -27,6 +27,14 @@ public class InputTests {
 	}
 
 	[Fact]
+	public void ShiftTabOnTheCoverLeavesThePageAsItWas() {
+		using (SForm f = T.NewForm()) {
+			T.Call(f, "SForm_KeyDown", null, new KeyEventArgs(Keys.Tab | Keys.Shift));
+			Assert.Equal("START", T.Get(f, "iMode").ToString());
+		}
+	}
+
+	[Fact]
 	public void DateAndAddressFieldsOfferTheirSuggestions() {
 		using (SForm f = T.NewForm()) {
 			T.Call(f, "SetComIn", 12, "東京都千代田区");
