@@ -2234,6 +2234,7 @@ namespace Starter {
 				SetSetStr(SK_SET.INFILE, path);
 				iMode = InMode.NN;
 				ChangeMode(InMode.FILE, 0, true);
+				ILRedrawFromCond();
 			}
 		}
 
@@ -2259,6 +2260,7 @@ namespace Starter {
 					inDataUpdate = false;
 					iMode = InMode.NN;
 					ChangeMode(InMode.FILE, 0, true);
+					ILRedrawFromCond();
 				} catch (Exception) {
 				} finally {
 					if (st != null) st.Close();

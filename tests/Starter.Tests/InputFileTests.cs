@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.IO;
 using Starter;
 using Xunit;
@@ -21,6 +22,35 @@ public class InputFileTests {
 			Assert.Equal("株式会社テスト", T.Call(f, "GetComIn", 4));
 			Assert.True((bool)T.Call(f, "GetCondCheck", 2, 0));
 			Assert.Equal("FILE", T.Get(f, "iMode").ToString());
+		}
+	}
+
+	// What the list's back buffer shows now.
+	static Bitmap Shown(UControl list) {
+		Bitmap b = new Bitmap(list.Width, list.Height);
+		using (Graphics g = Graphics.FromImage(b)) ((BufferedGraphics)T.Get(list, "bg")).Render(g);
+		return b;
+	}
+
+	[Fact]
+	public void OpenedAnswersGreyTheListsAtOnce() {
+		using (SForm f = T.NewForm()) {
+			string path = Path.Combine(Path.GetTempPath(), "starter-test-cond.in");
+			T.Call(f, "SetSetStr", SK_SET.INFILE, path);
+			T.Call(f, "ChangeMode", T.Get(f, "iMode").GetType().GetField("COND").GetValue(null), (short)0, true);
+			T.Call(f, "SetCondCheck", 0, 1);		//課税事業者を選択しない
+			T.CloseBoxes(() => T.Call(f, "SaveInput", false));
+			T.Call(f, "NewInput");
+			T.Call(f, "UpdateInput", path);
+			UControl[] lists = (UControl[])T.Get(f, "uilAry");
+			foreach (UItemList list in new[] { lists[0], lists[2] }) {
+				Bitmap opened = Shown(list);
+				list.RedrawAllItem();		//灰色になるべき質問・書類
+				Bitmap redrawn = Shown(list);
+				for (int x = 0; x < opened.Width; x++)
+					for (int y = 0; y < opened.Height; y++)
+						Assert.Equal(redrawn.GetPixel(x, y), opened.GetPixel(x, y));
+			}
 		}
 	}
 
