@@ -12,7 +12,7 @@ public class InputFileTests {
 			T.Call(f, "SetComIn", 4, "株式会社テスト");
 			T.Call(f, "SetCondCheck", 2, 0);
 			T.CloseBoxes(() => T.Call(f, "SaveInput", false));
-			Assert.Equal("対税理士革命 - " + path, f.Text);
+			Assert.Equal(T.Get(typeof(SForm), "NAME") + " - " + path, f.Text);
 
 			T.Call(f, "NewInput");
 			Assert.Equal("", T.Call(f, "GetComIn", 4));
