@@ -160,7 +160,7 @@ namespace Starter {
 
 		//空の入力データと既定のファイル名
 		private void EmptyInput() {
-			VComInput ci = new VComInput();
+			VComInput ci = new VComInput(0);
 			ci.vIn = new VInInput(0);
 			ci.vSel = new VSelInput(0);
 			ci.vChk = new VChkInput(0);

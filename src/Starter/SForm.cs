@@ -102,6 +102,9 @@ namespace Starter {
 		//印刷可能アイテム数
 		private int printInd;
 
+		//部単位印刷で各部の最初に印刷するアイテム
+		private int printTop;
+
 		//入力項目への書き込みの可否
 		private bool inDataUpdate;
 
@@ -996,6 +999,7 @@ namespace Starter {
 			Size sz = PLFile.Size;
 
 			rt = new Rectangle(pt, sz);
+			if (bg != null) bg.Dispose();
 			bg = BufferedGraphicsManager.Current.Allocate(PLFile.CreateGraphics(), rt);
 		}
 
@@ -1895,6 +1899,7 @@ namespace Starter {
 			}
 			SolidBrush b = new SolidBrush(c1);
 			g.FillRectangle(b, r);
+			b.Dispose();
 			DispExp(r, true);
 			RectangleF f = r;
 			if (!uFlowHL.UseWaitCursor) {
@@ -1943,6 +1948,7 @@ namespace Starter {
 							Pen sp = new Pen(ccol, (float)2);
 							sp.Alignment = System.Drawing.Drawing2D.PenAlignment.Inset;
 							g.DrawRectangle(sp, r);
+							sp.Dispose();
 							int dind = GetDispInd(disp);
 							if (dind < 1) dind = 0;
 							str = GetSelIn(dind);
@@ -1958,6 +1964,7 @@ namespace Starter {
 							}
 							Pen p2 = new Pen(cc, (float)2);
 							g.DrawRectangle(p2, r);
+							p2.Dispose();
 							if (GetCheckIn(disp, GetFileID()) <= 0) {
 								return;
 							}
@@ -1981,6 +1988,7 @@ namespace Starter {
 							} else {
 								g.DrawEllipse(p, r);
 							}
+							p.Dispose();
 							return;
 						case (short)Disp.EFL:
 							bool exE = (expDisp == disp) ? true : false;
@@ -2007,7 +2015,7 @@ namespace Starter {
 					float fwid = r.Width;
 					i = (float)(fwid / size.Width);
 					font = new Font(font.FontFamily, (float)((double)font.Size * (double)i ));
-					size = g.MeasureString(text, font);
+					size = g.MeasureString(text, font, pt, sf);
 				}
 				float rht = r.Height;
 				i = (float)(rht / size.Height);
@@ -2028,9 +2036,13 @@ namespace Starter {
 			} else if (i < .7) {
 				i = 0.7f;
 			}
+			Font f0 = font;
 			font = new Font(font.FontFamily, (float)((double)font.Size * (double)i));
+			if (f0 != this.Font) f0.Dispose();
 			RectangleF f3 = r;
-			g.DrawString(text, font, new SolidBrush(c), f3, sf);
+			using (SolidBrush b = new SolidBrush(c)) g.DrawString(text, font, b, f3, sf);
+			font.Dispose();
+			sf.Dispose();
 		}
 
 		private void DispExp(Rectangle r, bool select) {
@@ -2047,10 +2059,11 @@ namespace Starter {
 			po1 = new Point(r.X + 7, r.Y);
 			pt[2] = po1;
 			c = GetSetColor(CKEY.DISP, 4);
-			g.FillPolygon(new SolidBrush(c), pt);
+			using (SolidBrush b = new SolidBrush(c)) g.FillPolygon(b, pt);
 			if (select) {
 				Pen p = new Pen(c, 2);
 				g.DrawRectangle(p, r);
+				p.Dispose();
 			}
 		}
 
@@ -2220,6 +2233,7 @@ namespace Starter {
 			if (SaveInput(true)) {
 				IFormatter fm;
 				fm = new BinaryFormatter();
+				fm.Binder = new InBinder();
 				try {
 					st = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
 					comIn = (ValueType)fm.Deserialize(st);
@@ -2253,6 +2267,7 @@ namespace Starter {
 			else if (!SaveInput(true)) return;					//編集していたファイルがあり、保存を拒否したら終了
 			st = ofd.OpenFile();                                    //読み込み専用で初期化
 			IFormatter fm = new BinaryFormatter();
+			fm.Binder = new InBinder();
 			if (st != null) {
 				try {
 					comIn = (ValueType)fm.Deserialize(st);
@@ -2262,6 +2277,8 @@ namespace Starter {
 					ChangeMode(InMode.FILE, 0, true);
 					ILRedrawFromCond();
 				} catch (Exception) {
+					MBox.Show("指定されたパス\r\n" + ofd.FileName + "\r\nはデータ形式が異なるか開くことができません。",
+						"ファイルオープンエラー");
 				} finally {
 					if (st != null) st.Close();
 				}
@@ -2415,25 +2432,22 @@ namespace Starter {
 				i1 = pSet.ToPage;
 			string pth;
 			if (printMode < 0) {
-				if (pSet.PrintRange == PrintRange.SomePages) {
-					n = pSet.FromPage - 1;
-					printInd = n;
-					if (n < 0) printInd = 0;
-					t = GetItem(ModeType.FILE, printInd);
-					pth = PICFRD + t.GetString(2) + EXT;
-					for (; (!GetCondCheck(t) || !File.Exists(pth)); printInd = n) {
-						n = printInd + 1;
-						if (n == i1) {
-							e.Cancel = true;
-							MBox.Show("印刷範囲の中に使用書類がありませんでした。", "印刷範囲指定エラー");
-							return;
-						}
-						t = GetItem(ModeType.FILE, n);
-						pth = PICFRD + t.GetString(2) + EXT;
+				n = (pSet.PrintRange == PrintRange.SomePages) ? pSet.FromPage - 1 : 0;
+				printInd = n;
+				if (n < 0) printInd = 0;
+				t = GetItem(ModeType.FILE, printInd);
+				pth = (t == null) ? "" : PICFRD + t.GetString(2) + EXT;
+				for (; (!GetCondCheck(t) || !File.Exists(pth)); printInd = n) {
+					n = printInd + 1;
+					if (n >= i1) {
+						e.Cancel = true;
+						MBox.Show("印刷範囲の中に使用書類がありませんでした。", "印刷範囲指定エラー");
+						return;
 					}
-				} else {
-					printInd = 0;
+					t = GetItem(ModeType.FILE, n);
+					pth = PICFRD + t.GetString(2) + EXT;
 				}
+				printTop = printInd;
 				printMode = 0;
 			}
 			Graphics gp = e.Graphics;
@@ -2468,7 +2482,7 @@ namespace Starter {
 				i2 = printMode + 1;
 				if (i2 < pSet.Copies) {
 					printMode = i2;
-					printInd = 0;
+					printInd = printTop;
 					e.HasMorePages = true;
 					return;
 				}

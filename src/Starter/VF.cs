@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 using V;
 
@@ -130,7 +131,7 @@ namespace Starter
 
 		public string GetString(short ind)
 		{
-			if (!strHash.ContainsKey(ind) && strHash[ind] == null) {
+			if (!strHash.ContainsKey(ind) || strHash[ind] == null) {
 				return "";
 			}
 			return strHash[ind].ToString();
@@ -269,6 +270,11 @@ namespace Starter
 		public ValueType vChk;
 		public ValueType vCnd;
 
+		public VComInput(int i) : this()
+		{
+			vHash = new Hashtable();
+		}
+
 		public object GetValue(object key)
 		{
 			if (vHash.Contains(key)) {
@@ -288,6 +294,21 @@ namespace Starter
 			}
 			vHash.Add(key, value);
 			return value.Equals("") == false;
+		}
+	}
+
+	//入力データファイルの読み込みで入力データの型だけを許す
+	internal sealed class InBinder : SerializationBinder
+	{
+		private static readonly Type[] types = { typeof(VComInput), typeof(VInInput), typeof(VSelInput),
+			typeof(VChkInput), typeof(VCondInput), typeof(Hashtable), typeof(BitArray) };
+
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			foreach (Type t in types) {
+				if (t.FullName == typeName) return t;
+			}
+			throw new SerializationException(typeName);
 		}
 	}
 }

@@ -85,7 +85,7 @@ namespace V {
     public string GetString(short ind){
       // Keys are boxed shorts, so an int of the same value is a different key. A missing index
       // yields an empty string.
-      if(!strHash.ContainsKey(ind)&&strHash[ind]==null){return "";}
+      if(!strHash.ContainsKey(ind)||strHash[ind]==null){return "";}
       return strHash[ind].ToString();
     }
     /// <summary>
@@ -117,7 +117,7 @@ namespace V {
       }
     }
     public string GetString(short ind){
-      if(!strHash.ContainsKey(ind)&&strHash[ind]==null){return "";}
+      if(!strHash.ContainsKey(ind)||strHash[ind]==null){return "";}
       return strHash[ind].ToString();
     }
     public void SetInt(int v,short ind){}
@@ -145,7 +145,7 @@ namespace V {
       }
     }
     public string GetString(short ind){
-      if(!strHash.ContainsKey(ind)&&strHash[ind]==null){return "";}
+      if(!strHash.ContainsKey(ind)||strHash[ind]==null){return "";}
       return strHash[ind].ToString();
     }
     public void SetInt(int v,short ind){}
@@ -176,7 +176,7 @@ namespace V {
       }
     }
     public string GetString(short ind){
-      if(!strHash.ContainsKey(ind)&&strHash[ind]==null){return "";}
+      if(!strHash.ContainsKey(ind)||strHash[ind]==null){return "";}
       return strHash[ind].ToString();
     }
     public void SetInt(int v,short ind){}
@@ -222,7 +222,7 @@ namespace V {
       }
     }
     public string GetString(short ind){
-      if(!strHash.ContainsKey(ind)&&strHash[ind]==null){return "";}
+      if(!strHash.ContainsKey(ind)||strHash[ind]==null){return "";}
       return strHash[ind].ToString();
     }
     public void SetInt(int v,short ind){}
@@ -252,7 +252,7 @@ namespace V {
       }
     }
     public string GetString(short ind){
-      if(!strHash.ContainsKey(ind)&&strHash[ind]==null){return "";}
+      if(!strHash.ContainsKey(ind)||strHash[ind]==null){return "";}
       return strHash[ind].ToString();
     }
     public void SetInt(int v,short ind){}
@@ -329,7 +329,7 @@ namespace V {
       }
     }
     public string GetString(short ind){
-      if(!strHash.ContainsKey(ind)&&strHash[ind]==null){return "";}
+      if(!strHash.ContainsKey(ind)||strHash[ind]==null){return "";}
       return strHash[ind].ToString();
     }
     /// <summary>
@@ -364,7 +364,7 @@ namespace V {
       }
     }
     public string GetString(short ind){
-      if(!strHash.ContainsKey(ind)&&strHash[ind]==null){return "";}
+      if(!strHash.ContainsKey(ind)||strHash[ind]==null){return "";}
       return strHash[ind].ToString();
     }
     public void SetInt(int v,short ind){disp=v;}
@@ -397,7 +397,7 @@ namespace V {
       }
     }
     public string GetString(short ind){
-      if(!strHash.ContainsKey(ind)&&strHash[ind]==null){return "";}
+      if(!strHash.ContainsKey(ind)||strHash[ind]==null){return "";}
       return strHash[ind].ToString();
     }
     public void SetInt(int v,short ind){disp=v;}
@@ -427,7 +427,7 @@ namespace V {
       }
     }
     public string GetString(short ind){
-      if(!strHash.ContainsKey(ind)&&strHash[ind]==null){return "";}
+      if(!strHash.ContainsKey(ind)||strHash[ind]==null){return "";}
       return strHash[ind].ToString();
     }
     public void SetInt(int v,short ind){disp=v;}

@@ -63,6 +63,11 @@ public class InputFileTests {
 			Assert.Equal("ファイルオープンエラー", box);
 			Assert.Equal("株式会社テスト", T.Call(f, "GetComIn", 4));
 			Assert.Equal("START", T.Get(f, "iMode").ToString());
+
+			box = T.CloseBoxes(() => T.Call(f, "UpdateInput", T.DIR + "data" + Path.DirectorySeparatorChar + "data.bin"));
+			Assert.Equal("ファイルオープンエラー", box);		//書類データは入力データではない
+			Assert.Equal("株式会社テスト", T.Call(f, "GetComIn", 4));
+			Assert.Equal("START", T.Get(f, "iMode").ToString());
 		}
 	}
 }
