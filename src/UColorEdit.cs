@@ -407,6 +407,7 @@ public class UColorEdit : UControl {
 		Pen p = new Pen(this.ForeColor, 3.0f);
 		Rectangle r = new Rectangle(0, 0, this.Width, this.Height);
 		gra.DrawRectangle(p, r);
+		p.Dispose();
 //
 		this.MonoDisp();
 		this.MonoSelDisp(-1);
@@ -446,6 +447,7 @@ public class UColorEdit : UControl {
 		gra.DrawRectangle(p, r);
 		gra.DrawLine(p, r.X, r.Y, r.Right, r.Bottom);
 		gra.DrawLine(p, r.X, r.Bottom, r.Right, r.Y);
+		p.Dispose();
 	}
 
 	private void MonoDisp() {
@@ -459,6 +461,7 @@ public class UColorEdit : UControl {
 		Drawing2D.LinearGradientBrush laBr =
 		 new Drawing2D.LinearGradientBrush(st, ed, tmpcr1, tmpcr2);
 		gra.FillRectangle(laBr, rct);
+		laBr.Dispose();
 	}
 
 	/// <summary>
@@ -475,6 +478,7 @@ public class UColorEdit : UControl {
 		 UColorEdit.PWID + (SELHGT << 1), SELHGT);
 		SolidBrush sB = new SolidBrush(this.BackColor);
 		gra.FillRectangle(sB, r);
+		sB.Dispose();
 		c = Color.Orange;
 		this.TriDisp(gra, this.Padding.Left + this.monoInd, r.Y, c);
 		if (s >= 0)	{
@@ -535,6 +539,7 @@ public class UColorEdit : UControl {
 		Drawing2D.LinearGradientBrush laBr =
 		 new Drawing2D.LinearGradientBrush(st, ed, tmpCol1, tmpCol2);
 		gra.FillRectangle(laBr, rct);
+		laBr.Dispose();
 	}
 //
 	private void GraySelDisp(short s) {
@@ -547,6 +552,7 @@ public class UColorEdit : UControl {
 		 UColorEdit.PWID + (SELHGT << 1), SELHGT);
 		SolidBrush sB = new SolidBrush(this.BackColor);
 		gra.FillRectangle(sB, r);
+		sB.Dispose();
 		c = Color.Orange;
 		this.TriDisp(gra, this.Padding.Left + this.grayInd, r.Y, c);
 		if (s >= 0)	{
@@ -615,6 +621,7 @@ public class UColorEdit : UControl {
 		 new Drawing2D.LinearGradientBrush(st, ed, tmpcr1, tmpcr2);
 		laBr.InterpolationColors = cBlend;
 		gra.FillRectangle(laBr, rct);
+		laBr.Dispose();
 	}
 //
 	private void ColorSelDisp(short s) {
@@ -626,6 +633,7 @@ public class UColorEdit : UControl {
 			PMGN + (PHGT + PMGN << 1) - SELHGT + Padding.Top, PWID + (SELHGT << 1), SELHGT);
 		SolidBrush sB = new SolidBrush(this.BackColor);
 		gra.FillRectangle(sB, r);
+		sB.Dispose();
 		c = Color.Orange;
 		this.TriDisp(gra, this.Padding.Left + this.colorInd, r.Y, c);
 		if (s >= 0) {
@@ -649,6 +657,7 @@ public class UColorEdit : UControl {
 		ps[2] = new Point(x, SELHGT + y);
 		SolidBrush sB = new SolidBrush(c);
 		g.FillPolygon(sB, ps);
+		sB.Dispose();
 	}
 
 	private void TextDisp(Graphics g, string text, Rectangle r) {
@@ -659,6 +668,8 @@ public class UColorEdit : UControl {
 		RectangleF rectf;
 		rectf = r;
 		g.DrawString(text, ft, Brushes.Black, rectf, sF);
+		ft.Dispose();
+		sF.Dispose();
 	}
 
 	private void ArrowDisp(Graphics g, bool right, Rectangle r) {
@@ -672,6 +683,7 @@ public class UColorEdit : UControl {
 		r.Width = r.Width - UColorEdit.MWID/2;
 		r.Y = r.Y + UColorEdit.MHGT /4 * 3;
 		g.DrawLine(p, r.X, r.Y, r.Right, r.Y);
+		p.Dispose();
 	}
 	
 //	RGB作成
@@ -735,6 +747,7 @@ public class UColorEdit : UControl {
 		 UColorEdit.MWID, UColorEdit.MHGT);
 		SolidBrush sB = new SolidBrush(this.paletColor);
 		gra.FillRectangle(sB, r);
+		sB.Dispose();
 
 		if (select) {
 			// A negative selInd means no legend entry is chosen yet, so the button shows the
@@ -765,7 +778,7 @@ public class UColorEdit : UControl {
 		 (UColorEdit.VMGN + UColorEdit.MHNSZ) * vInd + UColorEdit.VMGN + this.Padding.Top + UColorEdit.HEADHGT,
 		 UColorEdit.MHNSZ, UColorEdit.MHNSZ);
 		Graphics gra = this.bg.Graphics;
-		gra.FillRectangle(new SolidBrush(((View.VColorSet)this.vcSet).GetColor((CKEY)ar.key, (short)hInd)), r);
+		using (SolidBrush b = new SolidBrush(((View.VColorSet)this.vcSet).GetColor((CKEY)ar.key, (short)hInd))) gra.FillRectangle(b, r);
 		Color c;
 		if (this.selInd == vInd * 10 + hInd) {
 			c = Color.Red;
@@ -774,8 +787,7 @@ public class UColorEdit : UControl {
 		} else {
 			c = Color.Black;
 		}
-		Pen p = new Pen(c, 2.0f);
-		gra.DrawRectangle(p, r);
+		using (Pen p = new Pen(c, 2.0f)) gra.DrawRectangle(p, r);
 	}
 
 //	選択色（戻す色）表示
@@ -795,7 +807,7 @@ public class UColorEdit : UControl {
 		} else {
 			c = this.sColor;
 		}
-		gra.FillRectangle(new SolidBrush(c), r);
+		using (SolidBrush b = new SolidBrush(c)) gra.FillRectangle(b, r);
 		gra.DrawRectangle(Pens.Black, r);
 		if (select) {
 			if (this.selInd < 0) {

@@ -149,6 +149,7 @@ protected override void Dispose(bool disposing ){
 if(disposing){
 	try{
 		DisposeComponents();
+		if(bg!=null) bg.Dispose();
 	} finally {
 		// Base disposal runs even if disposing the components throws.
 		base.Dispose(true);

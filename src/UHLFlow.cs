@@ -106,6 +106,7 @@ public class UHLFlow : UHelpLink {
 		g.DrawRectangle(p, r);
 		g.DrawLine(p,r.X,r.Y,r.Right, r.Bottom);
 		g.DrawLine(p,r.X,r.Bottom,r.Right, r.Y);
+		p.Dispose();
 
 	}
 	protected sealed override void TitleDisp(){	
@@ -126,5 +127,7 @@ public class UHLFlow : UHelpLink {
 
 		rect = (RectangleF) r;
 		g.DrawString(title, f, Brushes.Black, rect, sf);
+		f.Dispose();
+		sf.Dispose();
 	}
 }

@@ -30,6 +30,7 @@ public partial class UHelpLink {
 
 		Font f = new Font(Font.FontFamily, Font.Size + 1f, FontStyle.Bold);
 		headH = Math.Max((int)g.MeasureString(title, f, wid - BSIZE).Height, BSIZE) + Padding.Top + WAKU;
+		f.Dispose();
 
 		GetParam gp = (GetParam)gPrm;
 		gp.get = GetCode.CLB;
@@ -123,15 +124,15 @@ public partial class UHelpLink {
 		Rectangle body = new Rectangle(Padding.Left, top, Width - Padding.Horizontal, bott - top);
 		if(body.Width < 1 || body.Height < 1)
 			return;
-		g.FillRectangle(new SolidBrush(BackColor), body);
+		using(SolidBrush b = new SolidBrush(BackColor)) g.FillRectangle(b, body);
 		g.SetClip(body);
 
 		int y = top - sTxY;
 		foreach(VRText rt in rtAry){
 			if(y + rt.hgt >= top && y <= bott){
 				if(rt.disp == DISP.PT){
-					Pen p = new Pen(GetSetColor(CK_HL.SPL), 2f);
-					g.DrawLine(p, Padding.Left, y + rt.hgt/2, Width - Padding.Right, y + rt.hgt/2);
+					using(Pen p = new Pen(GetSetColor(CK_HL.SPL), 2f))
+						g.DrawLine(p, Padding.Left, y + rt.hgt/2, Width - Padding.Right, y + rt.hgt/2);
 				}else{
 					g.DrawString(rt.text, Font, Brushes.Black, Padding.Left, y);
 				}

@@ -293,6 +293,7 @@ public partial class UHelpLink : UControl {
             int hgt = (int)p.Width + headH;
 
 			bg.Graphics.DrawLine(p, Padding.Left, hgt, Width - Padding.Horizontal, hgt);
+			p.Dispose();
 	}
 	protected void HLRectDisp(int ind, bool select) {
 		VRLink vld = (VRLink)vrAry[ind];
@@ -337,16 +338,16 @@ public partial class UHelpLink : UControl {
 					rect = tRect;
 					rect.Y++;
 					rect.Height--;
-					g.FillRectangle(new SolidBrush(r), rect);
-					g.DrawLine(new Pen(c), tRect.X,
+					using(SolidBrush b = new SolidBrush(r)) g.FillRectangle(b, rect);
+					using(Pen p = new Pen(c)) g.DrawLine(p, tRect.X,
 								tRect.Bottom, tRect.Right,
 								tRect.Bottom);
 					tRect.Y++;
 
 					pt = tRect.Location;
-					g.DrawString(vld.tAry[i],
+					using(SolidBrush b = new SolidBrush(c)) g.DrawString(vld.tAry[i],
 									Font,
-									new SolidBrush(c),
+									b,
 									pt);
 				}
 				i++;
@@ -451,6 +452,8 @@ public partial class UHelpLink : UControl {
 		rect = (RectangleF) r;
 
 		g.DrawString(title, f, Brushes.Black, rect, sf);
+		f.Dispose();
+		sf.Dispose();
 	}
 
 }

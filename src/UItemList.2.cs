@@ -28,7 +28,7 @@ public partial class UItemList {
 		Rectangle r = new Rectangle(Padding.Left,
 			Padding.Top + headHgt + (bdHgt + itemHgt)*ind,
 			Width - Padding.Horizontal, itemHgt);
-		bg.Graphics.FillRectangle(new SolidBrush(c), r);
+		using(SolidBrush b = new SolidBrush(c)) bg.Graphics.FillRectangle(b, r);
 
 		SendParam sp = (SendParam)sPrm;
 		sp.send = SendCode.DISP;
@@ -41,7 +41,7 @@ public partial class UItemList {
 	}
 	void BorderDisp(int j){
 		int y = Padding.Top + headHgt + (bdHgt + itemHgt)*j + itemHgt + bdHgt/2;
-		bg.Graphics.DrawLine(new Pen(ForeColor, 1f),
+		using(Pen p = new Pen(ForeColor, 1f)) bg.Graphics.DrawLine(p,
 			Padding.Left, y, Width - Padding.Right, y);
 	}
 	void SelectSend(int ind){

@@ -187,7 +187,7 @@ public partial class UItemList : UControl {
 			c = this.BackColor;
 		}
 		
-		gra.FillRectangle(new SolidBrush(c), r);
+		using(SolidBrush b = new SolidBrush(c)) gra.FillRectangle(b, r);
 		gra.DrawRectangle(p, r);
 		
 		float w = margine / 3f;
@@ -200,6 +200,7 @@ public partial class UItemList : UControl {
 		float h = (float)r.Y + margine;
 		gra.DrawLine(p, (float)r.X + w, h,
 			(float)r.Right - w, h);
+		p.Dispose();
 
 	}
 	void ItemAllDisp(){
@@ -222,7 +223,7 @@ public partial class UItemList : UControl {
 		}
 	}
 	public sealed override void AllDisp() {
-		if(itemCnt < 1)
+		if(itemCnt < 0)
 			return;
 
 		Graphics g = bg.Graphics;
@@ -254,6 +255,9 @@ public partial class UItemList : UControl {
 		rect = (RectangleF) r;
 
 		g.DrawString(headStr, f, Brushes.Black, rect, sf);
+		p.Dispose();
+		f.Dispose();
+		sf.Dispose();
 
 		DBtnDisp(false);
 

@@ -102,7 +102,7 @@ namespace View {
 				strHash.Add ( ind,v );
 		}
 		public string GetString ( short ind ) {
-			if(!strHash.ContainsKey(ind)&&strHash[ind]==null )
+			if(!strHash.ContainsKey(ind)||strHash[ind]==null )
 				return "";
 			return strHash[ind].ToString();
 		}
@@ -147,7 +147,7 @@ namespace View {
 				strHash.Add ( ind,v );
 		}
 		public string GetString ( short ind ) {
-			if(!strHash.ContainsKey(ind)&&strHash[ind]==null )
+			if(!strHash.ContainsKey(ind)||strHash[ind]==null )
 				return "";
 			return strHash[ind].ToString();
 		}

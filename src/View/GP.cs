@@ -57,6 +57,7 @@ namespace View {
 			g.DrawArc ( p, r, 0, 90 );
 			r.X = l;
 			g.DrawArc ( p, r, 90, 90 );
+			p.Dispose();
 		}
 		/// <summary>
 		/// Bevel band 2*em wide around r. The upper-left and lower-right halves are split by a
@@ -113,6 +114,7 @@ namespace View {
 			g.FillPolygon ( b, p );
 			b.Color = bc;
 			g.FillRectangle( b, r );
+			b.Dispose();
 		}
 		/// <summary>
 		/// Circle version: halves split at 135 and -45 degrees. Outer ring spans 4*em beyond r,
@@ -143,6 +145,7 @@ namespace View {
 			g.FillPie( s, er.X, er.Y, er.Width, er.Height, -45, 180 );
 			s.Color = bc;
 			g.FillEllipse( s, r );
+			s.Dispose();
 		}
 		/// <summary>
 		/// Vertical bar with round ends. Pie squares are sized from the width plus 4*em, so rArg is
@@ -222,6 +225,7 @@ namespace View {
 				( rb.Height - e ) );
 			g.FillPie( s, r.X, r.Y, r.Width, r.Height, 180, 180 );
 			g.FillPie( s, rb.X, rb.Y, rb.Width, rb.Height, 0, 180 );
+			s.Dispose();
 		}
 	}
 }

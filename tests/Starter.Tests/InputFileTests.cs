@@ -25,13 +25,6 @@ public class InputFileTests {
 		}
 	}
 
-	// What the list's back buffer shows now.
-	static Bitmap Shown(UControl list) {
-		Bitmap b = new Bitmap(list.Width, list.Height);
-		using (Graphics g = Graphics.FromImage(b)) ((BufferedGraphics)T.Get(list, "bg")).Render(g);
-		return b;
-	}
-
 	[Fact]
 	public void OpenedAnswersGreyTheListsAtOnce() {
 		using (SForm f = T.NewForm()) {
@@ -44,9 +37,9 @@ public class InputFileTests {
 			T.Call(f, "UpdateInput", path);
 			UControl[] lists = (UControl[])T.Get(f, "uilAry");
 			foreach (UItemList list in new[] { lists[0], lists[2] }) {
-				Bitmap opened = Shown(list);
+				Bitmap opened = T.Shown(list);
 				list.RedrawAllItem();		//灰色になるべき質問・書類
-				Bitmap redrawn = Shown(list);
+				Bitmap redrawn = T.Shown(list);
 				for (int x = 0; x < opened.Width; x++)
 					for (int y = 0; y < opened.Height; y++)
 						Assert.Equal(redrawn.GetPixel(x, y), opened.GetPixel(x, y));

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Drawing;
 using Starter;
 using Xunit;
 
@@ -12,6 +13,16 @@ public class StartTests {
 			ArrayList disp = (ArrayList)T.Get(f, "dispAry");
 			Assert.Equal(-1, ((IDisp)disp[0]).GetID());	//次へ
 			Assert.Equal("はじめに", T.Get(T.Get(f, "uFixHL"), "title"));
+		}
+	}
+
+	[Fact]
+	public void ListWithNoItemsStillDrawsItsHead() {
+		using (SForm f = T.NewForm()) {
+			UItemList docs = ((UControl[])T.Get(f, "uilAry"))[2] as UItemList;
+			T.Press(docs, new Point(20, 10));		//＋で開く
+			docs.ItemUpdate(0);
+			Assert.Equal(docs.BackColor.ToArgb(), T.Shown(docs).GetPixel(docs.Width - 10, docs.Height / 2).ToArgb());
 		}
 	}
 }

@@ -64,6 +64,13 @@ static class T {
 		Call(c, "UC_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, 0));
 	}
 
+	// What a control's back buffer shows now.
+	public static Bitmap Shown(Control c) {
+		Bitmap b = new Bitmap(c.Width, c.Height);
+		using (Graphics g = Graphics.FromImage(b)) ((BufferedGraphics)Get(c, "bg")).Render(g);
+		return b;
+	}
+
 	// Closes a message box shortly after it opens, so that the job under test goes on.
 	public static string CloseBoxes(Action job) {
 		string text = null;
