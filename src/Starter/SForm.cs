@@ -11,7 +11,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.IO;
-using MBox = System.Windows.Forms.MessageBox;
 using V;
 using View;
 
@@ -770,7 +769,7 @@ namespace Starter {
 		private void ManualDisp() {
 			string path = ROOT + "マニュアル.html";
 			if (!File.Exists(path)) {
-				MBox.Show("マニュアル\r\n" + path + "\r\nが見つかりませんでした。", "ファイルオープンエラー");
+				MessageBox.Show("マニュアル\r\n" + path + "\r\nが見つかりませんでした。", "ファイルオープンエラー");
 			} else {
 				Process.Start(path);
 			}
@@ -784,7 +783,7 @@ namespace Starter {
 			//はじめにの表示
 			string path = ROOT + "はじめに.html";
 			if (!File.Exists(path)) {
-				MBox.Show("ファイル\r\n" + path + "\r\nが見つかりませんでした。", "ファイルオープンエラー");
+				MessageBox.Show("ファイル\r\n" + path + "\r\nが見つかりませんでした。", "ファイルオープンエラー");
 			} else {
 				Process.Start(path);
 			}
@@ -792,7 +791,7 @@ namespace Starter {
 
 		//バージョン情報の表示
 		private void VersionDisp() {
-			MBox.Show(NAME + " by GARDEREN\r\n\r\nVer 1.0.1", "バージョン情報");
+			MessageBox.Show(NAME + " by GARDEREN\r\n\r\nVer 1.0.1", "バージョン情報");
 		}
 
 		/*------------------------------------------------------
@@ -2238,7 +2237,7 @@ namespace Starter {
 					st = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
 					comIn = (ValueType)fm.Deserialize(st);
 				} catch (Exception) {
-					MBox.Show("指定されたパス\r\n" + path + "\r\nはデータ形式が異なるか開くことができません。",
+					MessageBox.Show("指定されたパス\r\n" + path + "\r\nはデータ形式が異なるか開くことができません。",
 						"ファイルオープンエラー");
 					return;
 				} finally {
@@ -2277,7 +2276,7 @@ namespace Starter {
 					ChangeMode(InMode.FILE, 0, true);
 					ILRedrawFromCond();
 				} catch (Exception) {
-					MBox.Show("指定されたパス\r\n" + ofd.FileName + "\r\nはデータ形式が異なるか開くことができません。",
+					MessageBox.Show("指定されたパス\r\n" + ofd.FileName + "\r\nはデータ形式が異なるか開くことができません。",
 						"ファイルオープンエラー");
 				} finally {
 					if (st != null) st.Close();
@@ -2305,7 +2304,7 @@ namespace Starter {
 			string path;
 			path = GetSetStr(SK_SET.INFILE);
 			if (kakunin) {
-				DialogResult dr = MBox.Show(
+				DialogResult dr = MessageBox.Show(
 					"入力データファイル\r\n" + path + "\r\nを保存しますか？",
 					"保存確認", MessageBoxButtons.YesNoCancel);
 
@@ -2321,7 +2320,7 @@ namespace Starter {
 			BinaryFormatter f = new BinaryFormatter();
 			stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
 			f.Serialize(stream, comIn);
-			MBox.Show(
+			MessageBox.Show(
 				"入力データファイル\r\n" + path + "\r\nを保存しました。",
 				"保存完了");
 			stream.Close();
@@ -2351,7 +2350,7 @@ namespace Starter {
 					//入力データを保存
 					IFormatter fm = new BinaryFormatter();
 					fm.Serialize(s, comIn);
-					MBox.Show(
+					MessageBox.Show(
 						"入力データファイル\r\n" + path + "を\r\n" + sfd.FileName + "\r\nに保存しました。",
 						"保存完了");
 
@@ -2441,7 +2440,7 @@ namespace Starter {
 					n = printInd + 1;
 					if (n >= i1) {
 						e.Cancel = true;
-						MBox.Show("印刷範囲の中に使用書類がありませんでした。", "印刷範囲指定エラー");
+						MessageBox.Show("印刷範囲の中に使用書類がありませんでした。", "印刷範囲指定エラー");
 						return;
 					}
 					t = GetItem(ModeType.FILE, n);

@@ -1,11 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Data.OleDb;
-using DI=System.Drawing.Image;
-using DG=System.Drawing.Graphics;
-using DSM=System.Drawing.Drawing2D.SmoothingMode;
-using DPE=System.Drawing.Pen;
 
 namespace V {
   /// <summary>
