@@ -165,10 +165,10 @@ public partial class UItemList : UControl {
 
 		Graphics gra = bg.Graphics;
 
-		float margine = (float)S_DBTN*0.5f;
+		float margin = (float)S_DBTN*0.5f;
 
 		
-		int hgt = (int)(Padding.Top + (float)(headHgt/2) - margine);
+		int hgt = (int)(Padding.Top + (float)(headHgt/2) - margin);
 		Pen p = new Pen(Color.Black, 1f);
 		p.Alignment = System.Drawing.Drawing2D.PenAlignment.Inset;
 
@@ -190,14 +190,14 @@ public partial class UItemList : UControl {
 		using(SolidBrush b = new SolidBrush(c)) gra.FillRectangle(b, r);
 		gra.DrawRectangle(p, r);
 		
-		float w = margine / 3f;
+		float w = margin / 3f;
 		if(!disp){
-			float v = (float)r.X + margine;
+			float v = (float)r.X + margin;
 			gra.DrawLine(p, v, (float)r.Y + w,
 				v, (float)r.Bottom - w);
 		}
 
-		float h = (float)r.Y + margine;
+		float h = (float)r.Y + margin;
 		gra.DrawLine(p, (float)r.X + w, h,
 			(float)r.Right - w, h);
 		p.Dispose();

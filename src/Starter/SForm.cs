@@ -133,7 +133,7 @@ namespace Starter {
 			}
 		}
 
-		private void go() {
+		private void DisposeComponents() {
 			if (components != null) components.Dispose();
 		}
 
@@ -1460,137 +1460,137 @@ namespace Starter {
 			switch (mode) {
 				case 0:
 					DrawText("提出年月日", y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
 					DrawDateInput(0, 0, y1, true);
-					y1 += Module1.ck;
+					y1 += PageLayout.InputToLabel;
 					DrawText("所轄の税務署", y1);
-					y1 += Module1.cm;
-					DrawIT(3, Module1.bx, "税務署長殿", y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawIT(3, PageLayout.OfficeWidth, "税務署長殿", y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("都道府県税事務所", y1);
-					y1 += Module1.cm;
-					DrawInput(47, -1, Module1.bx, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(47, -1, PageLayout.OfficeWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("市町村役場", y1);
-					y1 += Module1.cm;
-					DrawInput(48, -1, Module1.bx, y1);
+					y1 += PageLayout.LabelToInput;
+					DrawInput(48, -1, PageLayout.OfficeWidth, y1);
 					break;
 				case 1:
 					DrawText("法人名", y1);
-					y1 += Module1.cm;
-					DrawInput(4, -1, Module1.cc, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(4, -1, PageLayout.CompanyWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("法人名(ひらがな)", y1);
-					y1 += Module1.cm;
-					DrawInput(42, -1, Module1.cc, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(42, -1, PageLayout.CompanyWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("法人名(カタカナ)", y1);
-					y1 += Module1.cm;
-					DrawInput(5, -1, Module1.cc, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(5, -1, PageLayout.CompanyWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("事業目的(定款等に記載しているもの)", y1);
-					y1 += Module1.cm;
-					DrawInput(34, -1, Module1.ca, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(34, -1, PageLayout.PurposeWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("事業目的(現に営んでいるもの又は営む予定のもの)", y1);
-					y1 += Module1.cm;
-					DrawInput(35, -1, Module1.ca, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(35, -1, PageLayout.PurposeWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("設立年月日", y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
 					DrawDateInput(23, 0, y1, true);
-					y1 += Module1.ck;
+					y1 += PageLayout.InputToLabel;
 					DrawText("事業年度", y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
 					DrawDateInput(26,
 						DrawText("(自)", -1, y1),
 						y1, false);
-					y1 += Module1.cm + 5;
+					y1 += PageLayout.LabelToInput + 5;
 					DrawDateInput(28,
 						DrawText("(至)", -1, y1),
 						y1, false);
-					y1 += Module1.ck;
+					y1 += PageLayout.InputToLabel;
 					DrawText("事業開始(見込み)年月日", y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
 					DrawDateInput(36, 0, y1, true);
-					y1 += Module1.ck;
+					y1 += PageLayout.InputToLabel;
 					DrawText("一期目の事業年度末日", y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
 					DrawDateInput(39, 0, y1, true);
 					break;
 				case 2:
 					DrawText("資本金又は出資金の額", y1);
-					y1 += Module1.cm;
-					DrawIT(30, Module1.bx, "円", y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawIT(30, PageLayout.OfficeWidth, "円", y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("消費税の新設法人に該当することとなった\r\n事業年度の開始の日", y1);
-					y1 += Module1.cm * 2;
+					y1 += PageLayout.LabelToInput * 2;
 					DrawDateInput(31, 0, y1, true);
 					break;
 				case 3:
 					DrawText("① 本店又は主たる事務所の所在地", y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.InputToLabel;
 					DrawText("郵便番号", y1);
-					y1 += Module1.cm;
-					DrawInput(6, -1, Module1.bv, y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(6, -1, PageLayout.PostalWidth, y1);
+					y1 += PageLayout.LabelToInput;
 					DrawText("住所", y1);
-					y1 += Module1.cm;
-					DrawInput(7, -1, Module1.ci, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(7, -1, PageLayout.AddressWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("住所(フリガナ)", y1);
-					y1 += Module1.cm;
-					DrawInput(45, -1, Module1.ci, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(45, -1, PageLayout.AddressWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("電話番号", y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
 					DrawTelInput(8, y1);
-					y1 += Module1.cm + Module1.ck;
+					y1 += PageLayout.LabelToInput + PageLayout.InputToLabel;
 					DrawText("② 納税地の所在地", y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.InputToLabel;
 					DrawText("郵便番号", y1);
-					y1 += Module1.cm;
-					DrawInput(11, -1, Module1.bv, y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(11, -1, PageLayout.PostalWidth, y1);
+					y1 += PageLayout.LabelToInput;
 					DrawText("住所", y1);
-					y1 += Module1.cm;
-					DrawInput(12, -1, Module1.ci, y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(12, -1, PageLayout.AddressWidth, y1);
+					y1 += PageLayout.LabelToInput;
 					DrawText("住所(フリガナ)", y1);
-					y1 += Module1.cm;
-					DrawInput(44, -1, Module1.ci, y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(44, -1, PageLayout.AddressWidth, y1);
+					y1 += PageLayout.LabelToInput;
 					DrawText("電話番号", y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
 					DrawTelInput(13, y1);
 					break;
 				case 4:
 					DrawText("代表者氏名", y1);
-					y1 += Module1.cm;
-					DrawInput(16, -1, Module1.cf, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(16, -1, PageLayout.PersonWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("代表者氏名(ひらがな)", y1);
-					y1 += Module1.cm;
-					DrawInput(43, -1, Module1.cf, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(43, -1, PageLayout.PersonWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("代表者氏名(カタカナ)", y1);
-					y1 += Module1.cm;
-					DrawInput(17, -1, Module1.cf, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(17, -1, PageLayout.PersonWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("郵便番号", y1);
-					y1 += Module1.cm;
-					DrawInput(18, -1, Module1.bv, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(18, -1, PageLayout.PostalWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("住所", y1);
-					y1 += Module1.cm;
-					DrawInput(19, -1, Module1.ci, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(19, -1, PageLayout.AddressWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("住所(フリガナ)", y1);
-					y1 += Module1.cm;
-					DrawInput(46, -1, Module1.ci, y1);
-					y1 += Module1.ck;
+					y1 += PageLayout.LabelToInput;
+					DrawInput(46, -1, PageLayout.AddressWidth, y1);
+					y1 += PageLayout.InputToLabel;
 					DrawText("電話番号", y1);
-					y1 += Module1.cm;
+					y1 += PageLayout.LabelToInput;
 					DrawTelInput(20, y1);
 					break;
 				default:
@@ -1604,7 +1604,7 @@ namespace Starter {
 
 			DrawTitle(s2, s1, coutl);
 
-			y1 += Module1.ck;
+			y1 += PageLayout.InputToLabel;
 			Padding pd = PLFile.Padding;
 			DrawNextBtn(pd.Left, y1);
 		}
@@ -1670,16 +1670,16 @@ namespace Starter {
 
 			if (nen) {
 				x = DrawText("平成", x, y) + x;
-				DrawInput(id, x, Module1.bt, y);
-				x += Module1.bt + 7;
+				DrawInput(id, x, PageLayout.DateWidth, y);
+				x += PageLayout.DateWidth + 7;
 				x = DrawText("年", x, y) + x;
 				++id;
 			}
-			DrawInput(id, x, Module1.bt, y);
-			x += Module1.bt + 7;
+			DrawInput(id, x, PageLayout.DateWidth, y);
+			x += PageLayout.DateWidth + 7;
 			x = DrawText("月", x, y) + x;
-			DrawInput(id + 1, x, Module1.bt, y);
-			x += Module1.bt + 7;
+			DrawInput(id + 1, x, PageLayout.DateWidth, y);
+			x += PageLayout.DateWidth + 7;
 			g.DrawString("日", PLFile.Font, Brushes.Black, x, y);
 		}
 
@@ -1690,13 +1690,13 @@ namespace Starter {
 
 			Padding p = PLFile.Padding;
 			x = p.Left;
-			DrawInput(id, x, Module1.br, y);
-			x += Module1.br + 10;
+			DrawInput(id, x, PageLayout.PhoneWidth, y);
+			x += PageLayout.PhoneWidth + 10;
 			x = DrawText("-", x, y) + x;
-			DrawInput(id + 1, x, Module1.br, y);
-			x += Module1.br + 10;
+			DrawInput(id + 1, x, PageLayout.PhoneWidth, y);
+			x += PageLayout.PhoneWidth + 10;
 			x = DrawText("-", x, y) + x;
-			DrawInput(id + 2, x, Module1.br, y);
+			DrawInput(id + 2, x, PageLayout.PhoneWidth, y);
 		}
 
 		//説明アップデート
@@ -1841,7 +1841,7 @@ namespace Starter {
 			Color c4 = Color.White;
 			GP.InOutCrcl(g, 1f, r, c1, c4, true);
 			if (GetCondCheck(ILGetSelInd(InMode.COND), disp.GetID())) {
-				Rectangle r1 = new Rectangle(r.X + Module1.co, r.Y + Module1.co, r.Width - (Module1.co << 1), r.Height - (Module1.co << 1));
+				Rectangle r1 = new Rectangle(r.X + PageLayout.DotInset, r.Y + PageLayout.DotInset, r.Width - (PageLayout.DotInset << 1), r.Height - (PageLayout.DotInset << 1));
 				r = r1;
 				g.FillEllipse(Brushes.Blue, r);
 			}
@@ -3047,7 +3047,7 @@ namespace Starter {
 		protected override void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					go();
+					DisposeComponents();
 				} finally {
 					base.Dispose(true);
 				}
