@@ -355,11 +355,11 @@ namespace Starter {
 				iMode = InMode.NN;					//現在のiModeを無の状態にし、
 
 				//色データで初期化
-				Color dcr = GetSetColor(CKEY.FORM , 0);
+				Color dcr = GetSetColor(CKEY.FORM, (int)CK_FORM.BACK);
 				this.BackColor = dcr;
-				Color lcr = GetSetColor(CKEY.FORM, 2);
+				Color lcr = GetSetColor(CKEY.FORM, (int)CK_FORM.PLIL);
 				PLItemList.BackColor = lcr;
-				Color scr = GetSetColor(CKEY.FORM, 1);
+				Color scr = GetSetColor(CKEY.FORM, (int)CK_FORM.PLIN);
 				PLInput.BackColor = scr;
 				Color pvcr = Color.Gray;
 				PLMove.BackColor = pvcr;
@@ -951,8 +951,8 @@ namespace Starter {
 				IItem tx1;
 				string tx2, tx3;
 				tx1 = GetItem(ModeType.EXP, (object)expDisp.GetID());
-				tx2 = tx1.GetString(0);
-				tx3 = tx1.GetString(1);
+				tx2 = tx1.GetString((short)IK_EXP.TL);
+				tx3 = tx1.GetString((short)IK_EXP.EXP);
 				UHLUpdate(tx3, tx2, false);
 			}
 
@@ -1042,7 +1042,7 @@ namespace Starter {
 						rt.Height = wk;
 					}
 					SetCBInput(rt, GetSelIn(ind), ind);
-					CBInput.Items.AddRange(GetItem(ModeType.SELECT, (object)sDisp.GetID()).GetString(1).Split(SPARY, StringSplitOptions.RemoveEmptyEntries));
+					CBInput.Items.AddRange(GetItem(ModeType.SELECT, (object)sDisp.GetID()).GetString((short)IK_SEL.SEL).Split(SPARY, StringSplitOptions.RemoveEmptyEntries));
 					break;
 				case (short)Disp.INI:
 					Rectangle r = new Rectangle(rt.X - 2, rt.Y - 2, rt.Width + 4, rt.Height + 4);
@@ -1450,7 +1450,7 @@ namespace Starter {
 			int y1, mode;
 			Color coutl;
 			string s1, s2;
-			Color cback = GetSetColor(CKEY.MODE, 3);
+			Color cback = GetSetColor(CKEY.MODE, (int)CK_MODE.CIN_BC);
 			g.Clear(cback);
 			dispAry.Clear();
 
@@ -1600,7 +1600,7 @@ namespace Starter {
 			s2 = GP_INARY[mode];
 			s1 = "右記の説明をよく読み、適当な文字を入力してください。\r\n" +
 				"キー操作：Tab 次の入力へ    Shift+Tab 前の入力へ   Alt+N 次の項目へ";
-			coutl = GetSetColor(CKEY.MODE, 2);
+			coutl = GetSetColor(CKEY.MODE, (int)CK_MODE.CIN_FR);
 
 			DrawTitle(s2, s1, coutl);
 
@@ -1704,9 +1704,9 @@ namespace Starter {
 			IItem t;
 			string txt, ttl;
 			t = GetItem(ModeType.INPUT, id);
-			ttl = t.GetString(1);
-			txt = t.GetString(0);
-			UHLUpdate(ttl, txt, true);
+			txt = t.GetString((short)IK_IN.EXP);
+			ttl = t.GetString((short)IK_IN.NM);
+			UHLUpdate(txt, ttl, true);
 		}
 
 		//ドロップダウンの列挙
@@ -1855,19 +1855,19 @@ namespace Starter {
 			IItem item;
 			string t1, ex;
 			int selInd;
-			Color cm = GetSetColor(CKEY.MODE, 1);
+			Color cm = GetSetColor(CKEY.MODE, (int)CK_MODE.CND_BC);
 			g.Clear(cm);
 			dispAry.Clear();
 
 			selInd = ILGetSelInd(InMode.COND);
 			item = GetItem(ModeType.COND, selInd);
-			t1 = item.GetString(0);
-			ex = item.GetString(3);
+			t1 = item.GetString((short)IK_CND.TL);
+			ex = item.GetString((short)IK_CND.EXP);
 			string str = "右記の説明をよく読み、該当する答えをクリックで選択してください。";
-			Color ca = GetSetColor(CKEY.MODE, 0);
+			Color ca = GetSetColor(CKEY.MODE, (int)CK_MODE.CND_FR);
 			DrawTitle(t1, str, ca);
 			UHLUpdate(ex, t1, true);
-			strAry = item.GetString(2).Split(SPARY, StringSplitOptions.RemoveEmptyEntries);
+			strAry = item.GetString((short)IK_CND.A).Split(SPARY, StringSplitOptions.RemoveEmptyEntries);
 			i = 0;
 			if (0 < strAry.Length) {
 				do {
@@ -1937,8 +1937,8 @@ namespace Starter {
 						case (short)Disp.SLC:
 							Rectangle er = disp.GetRect();
 							g.FillRectangle(Brushes.White, er);
-							Color ccol, cs =    GetSetColor(CKEY.DISP, 1);
-							Color ck = GetSetColor(CKEY.DISP, 0);
+							Color ccol, cs =    GetSetColor(CKEY.DISP, (int)CK_DISP.SELFCS);
+							Color ck = GetSetColor(CKEY.DISP, (int)CK_DISP.SEL);
 							if (select) {
 								ccol = cs;
 							} else {
@@ -1955,7 +1955,7 @@ namespace Starter {
 							break;
 						case (short)Disp.CHK:
 							Color cc;
-							Color c9 = GetSetColor(CKEY.DISP, 3), c8 = GetSetColor(CKEY.DISP, 2);
+							Color c9 = GetSetColor(CKEY.DISP, (int)CK_DISP.CHKFCS), c8 = GetSetColor(CKEY.DISP, (int)CK_DISP.CHK);
 							if (select) {
 								cc = c9;
 							} else {
@@ -2057,7 +2057,7 @@ namespace Starter {
 			pt[1] = po2;
 			po1 = new Point(r.X + 7, r.Y);
 			pt[2] = po1;
-			c = GetSetColor(CKEY.DISP, 4);
+			c = GetSetColor(CKEY.DISP, (int)CK_DISP.EXP);
 			using (SolidBrush b = new SolidBrush(c)) g.FillPolygon(b, pt);
 			if (select) {
 				Pen p = new Pen(c, 2);
@@ -2203,7 +2203,7 @@ namespace Starter {
 		private IDisp GetDisp(ModeType mode, int ind) {
 			if (ind < 0) return null;
 			ArrayList ak;
-			short mde = (short)((short)mode - 8);
+			short mde = (short)(mode - ModeType.DIN);
 			if (mde >= 0 && mde <= 3) {
 				ak = ((VFileSet)sFSet).dispAry[mde];
 				if (ak == null) return null;
@@ -2435,7 +2435,7 @@ namespace Starter {
 				printInd = n;
 				if (n < 0) printInd = 0;
 				t = GetItem(ModeType.FILE, printInd);
-				pth = (t == null) ? "" : PICFRD + t.GetString(2) + EXT;
+				pth = (t == null) ? "" : PICFRD + t.GetString((short)IK_FIL.PATH) + EXT;
 				for (; (!GetCondCheck(t) || !File.Exists(pth)); printInd = n) {
 					n = printInd + 1;
 					if (n >= i1) {
@@ -2444,7 +2444,7 @@ namespace Starter {
 						return;
 					}
 					t = GetItem(ModeType.FILE, n);
-					pth = PICFRD + t.GetString(2) + EXT;
+					pth = PICFRD + t.GetString((short)IK_FIL.PATH) + EXT;
 				}
 				printTop = printInd;
 				printMode = 0;
@@ -2470,7 +2470,7 @@ namespace Starter {
 				printInd = n;
 				if (n == i1) break;
 				IItem li = GetItem(ModeType.FILE, n);
-				string ne = PICFRD + li.GetString(2) + EXT;
+				string ne = PICFRD + li.GetString((short)IK_FIL.PATH) + EXT;
 				if (GetCondCheck(li) && File.Exists(ne)) {
 					e.HasMorePages = true;
 					return;
@@ -2543,24 +2543,24 @@ namespace Starter {
 				t = (IItem)od[printInd];
 				switch (t.GetType()) {
 					case (short)ModeType.INPUT:
-						t1 = "[基礎入力項目] " + t.GetString(0);
-						txt = t.GetString(1);
+						t1 = "[基礎入力項目] " + t.GetString((short)IK_IN.NM);
+						txt = t.GetString((short)IK_IN.EXP);
 						break;
 					case (short)ModeType.EXP:
-						t1 = "[申請書上の説明] " + t.GetString(0);
-						txt = t.GetString(1);
+						t1 = "[申請書上の説明] " + t.GetString((short)IK_EXP.TL);
+						txt = t.GetString((short)IK_EXP.EXP);
 						break;
 					case (short)ModeType.COND:
-						t1 = "[入力前質疑の説明] " + t.GetString(0);
-						txt = t.GetString(3);
+						t1 = "[入力前質疑の説明] " + t.GetString((short)IK_CND.TL);
+						txt = t.GetString((short)IK_CND.EXP);
 						break;
 					case (short)ModeType.FILE:
-						t1 = "[ファイルの説明] " + t.GetString(0);
-						txt = t.GetString(1);
+						t1 = "[ファイルの説明] " + t.GetString((short)IK_FIL.TL);
+						txt = t.GetString((short)IK_FIL.EXP);
 						break;
 					case (short)ModeType.HLNK:
-						t1 = "[語句説明] " + t.GetString(0);
-						txt = "<内容>\r\n" + t.GetString(1) + "\r\n<利点>\r\n" + t.GetString(2) + "\r\n<欠点>\r\n" + t.GetString(3) + "\r\n<方法>\r\n" + t.GetString(4);
+						t1 = "[語句説明] " + t.GetString((short)IK_HLNK.NM);
+						txt = "<内容>\r\n" + t.GetString((short)IK_HLNK.ITEM) + "\r\n<利点>\r\n" + t.GetString((short)IK_HLNK.MEL) + "\r\n<欠点>\r\n" + t.GetString((short)IK_HLNK.DEM) + "\r\n<方法>\r\n" + t.GetString((short)IK_HLNK.WAY);
 						break;
 					default:
 						continue;
@@ -2645,11 +2645,11 @@ namespace Starter {
 			int m = ((SendParam)sp).item;
 
 			switch (n) {
-				case 0:
+				case (int)InMode.COND:
 					od = GetItem(ModeType.COND, m);
 					if (!GetCondCheck(od)) return false;
 					break;
-				case 2:
+				case (int)InMode.FILE:
 					od = GetItem(ModeType.FILE, m);
 					if (!GetCondCheck(od)) return false;
 					break;
@@ -2676,15 +2676,15 @@ namespace Starter {
 				Color f = GetSetColor(CKEY.MODE, i);
 				uil.ForeColor = f;
 				switch (n) {
-					case 0:
+					case (int)InMode.COND:
 						uil.SetHead(30, "使用書類選択");
 						uil.ItemUpdate(GetItemCnt(ModeType.COND));
 						break;
-					case 1:
+					case (int)InMode.COMIN:
 						uil.SetHead(30, "基礎入力項目");
 						uil.ItemUpdate(GP_INARY.Length);
 						break;
-					case 2:
+					case (int)InMode.FILE:
 						uil.SetHead(30, "各種申請書・届出書");
 						uil.ItemUpdate(GetItemCnt(ModeType.FILE));
 						break;
@@ -2724,9 +2724,9 @@ namespace Starter {
 			uFixHL.SetMode(1);
 
 			Color c, c1;
-			Color bc = GetSetColor(CKEY.KHL, 0);
+			Color bc = GetSetColor(CKEY.KHL, (int)CK_HL.BCK);
 			uFixHL.BackColor = bc;
-			c1 = GetSetColor(CKEY.KHL, 1);
+			c1 = GetSetColor(CKEY.KHL, (int)CK_HL.WAKU);
 			uFixHL.ForeColor = c1;
 
 			TLPForm.Controls.Add(uFixHL, 2, 1);
@@ -2742,9 +2742,9 @@ namespace Starter {
 			uFlowHL.Location = pt;
 
 
-			c = GetSetColor(CKEY.FHL, 0);
+			c = GetSetColor(CKEY.FHL, (int)CK_HL.BCK);
 			uFlowHL.BackColor = c;
-			c1 = GetSetColor(CKEY.FHL, 1);
+			c1 = GetSetColor(CKEY.FHL, (int)CK_HL.WAKU);
 			uFlowHL.ForeColor = c1;
 
 			this.Controls.Add(uFlowHL);
@@ -2805,16 +2805,16 @@ namespace Starter {
 				uHL.ForeColor = fc;
 				uHL.Font = uFlowHL.Font;
 				IItem il = GetItem(ModeType.HLNK, key);
-				t = "【内容】\r\n" + il.GetString(1);
-				at = il.GetString(2);
+				t = "【内容】\r\n" + il.GetString((short)IK_HLNK.ITEM);
+				at = il.GetString((short)IK_HLNK.MEL);
 				if (!String.IsNullOrEmpty(at)) {
 					t += "\r\n*****************\r\n【長所】\r\n" + at;
 				}
-				at = il.GetString(3);
+				at = il.GetString((short)IK_HLNK.DEM);
 				if (!String.IsNullOrEmpty(at)) {
 					t += "\r\n*****************\r\n【短所】\r\n" + at;
 				}
-				at = il.GetString(4);
+				at = il.GetString((short)IK_HLNK.WAY);
 				if (!String.IsNullOrEmpty(at)) {
 					t += "\r\n*****************\r\n【方法】\r\n" + at;
 				}
@@ -2895,53 +2895,53 @@ namespace Starter {
 		private void UCEColor(int key, int cKey) {
 			Color c, c1;
 			switch(key) {
-			case 0:
+			case (int)CKEY.FORM:
 				c = GetSetColor(CKEY.FORM, cKey);
 				switch (cKey) {
-				case 0:
+				case (int)CK_FORM.BACK:
 					this.BackColor = c;
 					break;
-				case 1:
+				case (int)CK_FORM.PLIN:
 					PLInput.BackColor = c;
 					break;
-				case 2:
+				case (int)CK_FORM.PLIL:
 					PLItemList.BackColor = c;
 					break;
 				}
 				break;
-			case 1:
+			case (int)CKEY.MODE:
 				c = GetSetColor(CKEY.MODE, cKey);
 				switch (cKey) {
-				case 0:
+				case (int)CK_MODE.CND_FR:
 					uilAry[0].ForeColor = c;
 					uilAry[0].AllDisp();
 					break;
-				case 1:
+				case (int)CK_MODE.CND_BC:
 					uilAry[0].BackColor = c;
 					uilAry[0].AllDisp();
 					break;
-				case 2:
+				case (int)CK_MODE.CIN_FR:
 					uilAry[1].ForeColor = c;
 					uilAry[1].AllDisp();
 					break;
-				case 3:
+				case (int)CK_MODE.CIN_BC:
 					uilAry[1].BackColor = c;
 					uilAry[1].AllDisp();
 					break;
-				case 4:
+				case (int)CK_MODE.FIL_FR:
 					uilAry[2].ForeColor = c;
 					uilAry[2].AllDisp();
 					break;
-				case 5:
+				case (int)CK_MODE.FIL_BC:
 					uilAry[2].BackColor = c;
 					uilAry[2].AllDisp();
 					break;
 				}
 				break;
-			case 2:
+			case (int)CKEY.IL:
 				switch (cKey) {
-				case 0:
-				case 2:
+				case (int)CK_IL.ITM:
+				case (int)CK_IL.SEL:
 					short m = 0;
 					do {
 						uilAry[m].AllDisp();
@@ -2950,35 +2950,35 @@ namespace Starter {
 					break;
 				}
 				break;
-			case 3:
+			case (int)CKEY.KHL:
 				switch (cKey) {
-				case 0:
-					c = GetSetColor(CKEY.KHL, 0);
+				case (int)CK_HL.BCK:
+					c = GetSetColor(CKEY.KHL, (int)CK_HL.BCK);
 					uFixHL.BackColor = c;
 					break;
-				case 1:
-					c1 = GetSetColor(CKEY.KHL, 1);
+				case (int)CK_HL.WAKU:
+					c1 = GetSetColor(CKEY.KHL, (int)CK_HL.WAKU);
 					uFixHL.ForeColor = c1;
 					break;
 				}
 				uFixHL.AllDisp();
 				break;
-			case 4:
+			case (int)CKEY.FHL:
 				switch (cKey) {
-				case 0:
-					c = GetSetColor(CKEY.FHL, 0);
+				case (int)CK_HL.BCK:
+					c = GetSetColor(CKEY.FHL, (int)CK_HL.BCK);
 					uFlowHL.BackColor = c;
-					c1 = GetSetColor(CKEY.FHL, 1);
+					c1 = GetSetColor(CKEY.FHL, (int)CK_HL.WAKU);
 					uFlowHL.ForeColor = c1;
 					break;
-				case 1:
-					c1 = GetSetColor(CKEY.FHL, 1);
+				case (int)CK_HL.WAKU:
+					c1 = GetSetColor(CKEY.FHL, (int)CK_HL.WAKU);
 					uFlowHL.ForeColor = c1;
 					break;
 				}
 				uFlowHL.AllDisp();
 				break;
-			case 5:
+			case (int)CKEY.DISP:
 				AllDisplay();
 				break;
 			}
@@ -2998,11 +2998,11 @@ namespace Starter {
 		private void UpdateAllColor() {
 			int i, d;
 			Color c1;
-			Color c = GetSetColor(CKEY.FORM, 0);
+			Color c = GetSetColor(CKEY.FORM, (int)CK_FORM.BACK);
 			this.BackColor = c;
-			c1 = GetSetColor(CKEY.FORM, 2);
+			c1 = GetSetColor(CKEY.FORM, (int)CK_FORM.PLIL);
 			PLItemList.BackColor = c1;
-			Color c2 = GetSetColor(CKEY.FORM, 1);
+			Color c2 = GetSetColor(CKEY.FORM, (int)CK_FORM.PLIN);
 			PLInput.BackColor = c2;
 			i = 0;
 			do {
@@ -3015,15 +3015,15 @@ namespace Starter {
 				++i;
 			} while (i < 3);
 
-			c1 = GetSetColor(CKEY.KHL, 0);
+			c1 = GetSetColor(CKEY.KHL, (int)CK_HL.BCK);
 			uFixHL.BackColor = c1;
-			c = GetSetColor(CKEY.KHL, 1);
+			c = GetSetColor(CKEY.KHL, (int)CK_HL.WAKU);
 			uFixHL.ForeColor = c;
 			uFixHL.AllDisp();
 
-			c1 = GetSetColor(CKEY.FHL, 0);
+			c1 = GetSetColor(CKEY.FHL, (int)CK_HL.BCK);
 			uFlowHL.BackColor = c1;
-			c = GetSetColor(CKEY.FHL, 1);
+			c = GetSetColor(CKEY.FHL, (int)CK_HL.WAKU);
 			uFlowHL.ForeColor = c;
 			if (uFlowHL.Visible) uFlowHL.AllDisp();
 

@@ -112,7 +112,7 @@ namespace Starter
 
 		public short GetType()
 		{
-			return 5;
+			return (short)ModeType.FILE;
 		}
 
 		public int GetID()

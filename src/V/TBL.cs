@@ -65,10 +65,9 @@ namespace V {
       condHash=new Hashtable();
     }
     /// <summary>
-    /// This hides object.GetType() and returns a kind code: 0 input, 1 select, 2 check, 3
-    /// explanation, 4 conditional question, 6 link, which matches the link mode in VComSet.GetID.
+    /// This hides object.GetType() and returns the item's kind as a ModeType.
     /// </summary>
-    public short GetType(){return 0;}
+    public short GetType(){return (short)ModeType.INPUT;}
     public int GetID(){return ID;}
     public void SetString(string v,short ind){
       if(strHash.ContainsKey(ind)){
@@ -102,7 +101,7 @@ namespace V {
       ID=id;
       strHash=new Hashtable();
     }
-    public short GetType(){return 1;}
+    public short GetType(){return (short)ModeType.SELECT;}
     public int GetID(){return ID;}
     public void SetString(string v,short ind){
       if(strHash.ContainsKey(ind)){
@@ -130,7 +129,7 @@ namespace V {
       strHash=new Hashtable();
       condHash=new Hashtable();
     }
-    public short GetType(){return 2;}
+    public short GetType(){return (short)ModeType.CHECK;}
     public int GetID(){return ID;}
     public void SetString(string v,short ind){
       if(strHash.ContainsKey(ind)){
@@ -161,7 +160,7 @@ namespace V {
       strHash=new Hashtable();
       condHash=new Hashtable();
     }
-    public short GetType(){return 3;}
+    public short GetType(){return (short)ModeType.EXP;}
     public int GetID(){return ID;}
     public void SetString(string v,short ind){
       if(strHash.ContainsKey(ind)){
@@ -207,7 +206,7 @@ namespace V {
       ID=id;
       strHash=new Hashtable();
     }
-    public short GetType(){return 6;}
+    public short GetType(){return (short)ModeType.HLNK;}
     public int GetID(){return ID;}
     public void SetString(string v,short ind){
       if(strHash.ContainsKey(ind)){
@@ -237,7 +236,7 @@ namespace V {
       ansAry=new ArrayList();
       condHash=new Hashtable();
     }
-    public short GetType(){return 4;}
+    public short GetType(){return (short)ModeType.COND;}
     public int GetID(){return ID;}
     public void SetString(string v,short ind){
       if(strHash.ContainsKey(ind)){
@@ -263,8 +262,8 @@ namespace V {
     public System.Collections.Specialized.OrderedDictionary[] dicAry;
     public System.Collections.Specialized.OrderedDictionary hlnkDic;
     /// <summary>
-    /// max must exceed every non-link mode passed to GetID, because mode 6 uses hlnkDic instead of
-    /// dicAry.
+    /// max must exceed every non-link mode passed to GetID, because ModeType.HLNK uses hlnkDic
+    /// instead of dicAry.
     /// </summary>
     public VComSet(short max){
       dicAry=new System.Collections.Specialized.OrderedDictionary[max];
@@ -280,7 +279,7 @@ namespace V {
     public int GetID(short mode){
       int ret=0;
       System.Collections.Specialized.OrderedDictionary targ;
-      if(mode!=6){
+      if(mode!=(short)ModeType.HLNK){
         targ=dicAry[mode];
         if(targ.Contains(0)){
   			  do{
