@@ -315,18 +315,15 @@ namespace Starter {
 			PLFile.Padding = pl;
 
 			//StringFormatの初期化
-			StringFormat sf = new StringFormat();
-			dispSF = sf;
-			sf.LineAlignment = StringAlignment.Center;
-			StringFormat lsf = new StringFormat(StringFormatFlags.NoWrap);
-			lineSF = lsf;
-			lsf.LineAlignment = StringAlignment.Center;
+			dispSF = new StringFormat();
+			dispSF.LineAlignment = StringAlignment.Center;
+			lineSF = new StringFormat(StringFormatFlags.NoWrap);
+			lineSF.LineAlignment = StringAlignment.Center;
 
 			//各リストのインスタンス
 			dispAry = new ArrayList();
-			UCBox ub = new UCBox();
-			CBInput = ub;
-			PLFile.Controls.Add(ub);
+			CBInput = new UCBox();
+			PLFile.Controls.Add(CBInput);
 
 			//設定ファイルの読み込み
 			InitSetting();
@@ -409,19 +406,15 @@ namespace Starter {
 			TableLayoutPanelの列の大きさを調整するマウスメソッド
 		------------------------------------------------------*/
 		private void TLPForm_MouseMove(object sender, MouseEventArgs e) {
-			int x, y, wid;
+			int x, wid;
 
 			if (e.Button == MouseButtons.Left) {
 				if (this.Cursor == Cursors.SizeWE) {
-					int mx = PLMove.Location.Y;
-					int res = PLForm.Padding.Left-2;
-					Point pt = new Point(e.X + res, mx);
-					PLMove.Location = pt;
+					PLMove.Location = new Point(e.X + PLForm.Padding.Left - 2, PLMove.Location.Y);
 					PLMove.Visible = true;
 				}
 			} else {
 				x = e.X;
-				y = e.Y;
 				wid = (int)TLPForm.ColumnStyles[0].Width;
 				if (x < wid + 1) {
 					this.Cursor = Cursors.Default;
@@ -453,12 +446,9 @@ namespace Starter {
 		private void TLPForm_MouseUp(object sender, MouseEventArgs e) {
 			if (PLMove.Visible) {
 				if (PLMove.TabIndex == 0) {
-					int w = e.X - 2;
-					TLPSetWid(0, w);
+					TLPSetWid(0, e.X - 2);
 				} else {
-					int m = -4 - (int)TLPForm.ColumnStyles[0].Width;
-					int w = e.X + m;
-					TLPSetWid(1, w);
+					TLPSetWid(1, e.X - 4 - (int)TLPForm.ColumnStyles[0].Width);
 				}
 			}
 
@@ -526,16 +516,12 @@ namespace Starter {
 		//ダイアログ等、一つのフォームで一つのインスタンスにして置きたい機能についてのツールストリップの作成と初期化
 		private void InitUniqTSB() {
 			ToolStripButton TSB;
-			IEnumerator etr;
 			string[] ary = new string[] { "表紙へ(&O)", "前へ(&B)", "次へ(&N)" };
 
-			etr = ary.GetEnumerator();
-			if (etr.MoveNext()) {
-				do {
-					TSB = new ToolStripButton(etr.Current.ToString());
-					TSB.Click += new EventHandler(TSBUniqClick);
-					TSInput.Items.Add(TSB);
-				} while (etr.MoveNext());
+			foreach (string t in ary) {
+				TSB = new ToolStripButton(t);
+				TSB.Click += new EventHandler(TSBUniqClick);
+				TSInput.Items.Add(TSB);
 			}
 		}
 
@@ -544,40 +530,27 @@ namespace Starter {
 			int m = 3;
 			int n = TSInput.Items.Count;
 			if (iMode != InMode.FILE) {
-				if (m < n) {
-					do {
-						TSInput.Items[m].Visible = false;
-						++m;
-					} while (m < n);
+				for (; m < n; ++m) {
+					TSInput.Items[m].Visible = false;
 				}
 			} else {
 				if (m == n) {
 					ToolStripButton TSC;
-					string p;
-					IEnumerator etr;
 					string[] ary = new string[] { "書類上説明表示(&E)", "選択書類印刷 Ctrl+P", "選択書類印刷プレビュー(&V)" };
 
-					etr = ary.GetEnumerator();
-					if (etr.MoveNext()) {
-						do {
-							p = etr.Current.ToString();
-							TSC = new ToolStripButton();
-							TSC.Text = p;
-							if (p == ary[0]) {
-								TSC.Checked = uFlowHL.UseWaitCursor ? false : true;
-							}
-							TSC.Click += new EventHandler(TSBUniqClick);
-							TSInput.Items.Add(TSC);
-						} while (etr.MoveNext());
+					foreach (string p in ary) {
+						TSC = new ToolStripButton();
+						TSC.Text = p;
+						if (p == ary[0]) {
+							TSC.Checked = !uFlowHL.UseWaitCursor;
+						}
+						TSC.Click += new EventHandler(TSBUniqClick);
+						TSInput.Items.Add(TSC);
 					}
 					n = TSInput.Items.Count;
 				}
-				if (m < n) {
-					do {
-						TSInput.Items[m].Visible = true;
-						++m;
-					} while (m < n);
-
+				for (; m < n; ++m) {
+					TSInput.Items[m].Visible = true;
 				}
 			}
 		}
@@ -590,12 +563,10 @@ namespace Starter {
 					ChangeMode(InMode.START, 0, false);
 					break;
 				case 1:
-					InMode md = iMode;
-					ChangeMode(md, (short)(ILGetSelInd(md)-1), false);
+					ChangeMode(iMode, (short)(ILGetSelInd(iMode)-1), false);
 					break;
 				case 2:
-					InMode mc = iMode;
-					ChangeMode(mc, (short)(ILGetSelInd(mc)+1), true);
+					ChangeMode(iMode, (short)(ILGetSelInd(iMode)+1), true);
 					break;
 				default:
 					switch (iMode) {
@@ -744,8 +715,7 @@ namespace Starter {
 
 			switch (e.KeyCode) {
 				case Keys.Tab:
-					byte n = (e.Modifiers == Keys.Shift) ? (byte)0 : (byte)1;
-					InputNextFocus((n!=0));
+					InputNextFocus(e.Modifiers != Keys.Shift);
 					break;
 				case Keys.Enter:
 					InputFromCB();
@@ -798,37 +768,25 @@ namespace Starter {
 			マウスのイベント
 		------------------------------------------------------*/
 		private void PLFile_MouseMove(object sender, MouseEventArgs e) {
-			Point pt;
-
 			if (iMode != InMode.FILE) {
-				pt = e.Location;
-				InputMMove(pt);
+				InputMMove(e.Location);
 			} else if (sFSet != null && e.Button != MouseButtons.Left) {
-				pt = e.Location;
-				FileMMove(pt);
+				FileMMove(e.Location);
 			}
 		}
 
 		private void InputMMove(Point p) {
-			IEnumerator inm;
 			IDisp c = null;
-			IDisp nm;
-			Rectangle rt;
 
 			if (sDisp != null) {
 				if (sDisp.GetRect().Contains(p)) return;
 			}
 
-			inm = dispAry.GetEnumerator();
-			if (inm.MoveNext()) {
-				do {
-					nm = (IDisp)inm.Current;
-					rt = nm.GetRect();
-					if (rt.Contains(p)) {
-						c = nm;
-						break;
-					}
-				} while (inm.MoveNext());
+			foreach (IDisp nm in dispAry) {
+				if (nm.GetRect().Contains(p)) {
+					c = nm;
+					break;
+				}
 			}
 
 			ChangeDispInput(c);
@@ -855,7 +813,6 @@ namespace Starter {
 		private bool PLFMoveDisp(Point pt) {
 			short cnt;
 			IEnumerator inm;
-			Rectangle rt;
 			IDisp nm;
 
 			if (sDisp != null) {
@@ -868,17 +825,14 @@ namespace Starter {
 				} else {
 					inm = GetFileEnm(cnt);
 				}
-				if (inm.MoveNext()) {
-					do {
-						nm = (IDisp)inm.Current;
-						rt = nm.GetRect();
-						if (rt.Contains(pt)) {
-							DispFile(sDisp, false);
-							sDisp = nm;
-							DispFile(nm, true);
-							return true;
-						}
-					} while (inm.MoveNext());
+				while (inm.MoveNext()) {
+					nm = (IDisp)inm.Current;
+					if (nm.GetRect().Contains(pt)) {
+						DispFile(sDisp, false);
+						sDisp = nm;
+						DispFile(nm, true);
+						return true;
+					}
 				}
 			}
 
@@ -887,31 +841,24 @@ namespace Starter {
 
 		private short PLFMoveExp(Point pt) {
 			IEnumerator inm;
-			Rectangle rt;
 			IDisp nm;
 
 			if (expDisp != null) {
 				if (expDisp.GetRect().Contains(pt))	return 0;
 			}
 
-			inm = GetFileEnm(3);
-			if (inm.MoveNext()) {
-				do {
-					nm = (IDisp)inm.Current;
-					rt = nm.GetRect();
-					if (rt.Contains(pt)) {
-						short d = -1;
-						if (!ExpLeave()) d = (short)-d;
-						expDisp = nm;
-						DispFile(nm, true);
-						return d;
-					}
-				} while (inm.MoveNext());
+			inm = GetFileEnm((short)Disp.EFL);
+			while (inm.MoveNext()) {
+				nm = (IDisp)inm.Current;
+				if (nm.GetRect().Contains(pt)) {
+					short d = ExpLeave() ? (short)-1 : (short)1;
+					expDisp = nm;
+					DispFile(nm, true);
+					return d;
+				}
 			}
 
-			short f = -1;
-			if (!ExpLeave()) f = (short)~f;
-			return f;
+			return ExpLeave() ? (short)-1 : (short)0;
 		}
 
 		//マウスイベント
@@ -925,11 +872,8 @@ namespace Starter {
 
 		private void InputMDown() {
 			if (sDisp != null) {
-				IDisp c = sDisp;
-				int d = c.GetID();
-				if (d < 0) {
-					InMode g = iMode;
-					ChangeMode( g, (short)(ILGetSelInd(g)+1), true );
+				if (sDisp.GetID() < 0) {
+					ChangeMode( iMode, (short)(ILGetSelInd(iMode)+1), true );
 				} else {
 					switch (iMode) {
 						case InMode.COND:
@@ -945,20 +889,14 @@ namespace Starter {
 
 		private void FileMDown() {
 			InputFromCB();
-			int t;
 
 			if (expDisp != null) {
-				IItem tx1;
-				string tx2, tx3;
-				tx1 = GetItem(ModeType.EXP, (object)expDisp.GetID());
-				tx2 = tx1.GetString((short)IK_EXP.TL);
-				tx3 = tx1.GetString((short)IK_EXP.EXP);
-				UHLUpdate(tx3, tx2, false);
+				IItem exp = GetItem(ModeType.EXP, (object)expDisp.GetID());
+				UHLUpdate(exp.GetString((short)IK_EXP.EXP), exp.GetString((short)IK_EXP.TL), false);
 			}
 
 			if (sDisp != null) {
-				t =((IItem)sDisp).GetType();
-				switch (t) {
+				switch (((IItem)sDisp).GetType()) {
 					case (short)Disp.SLC:
 						OutputToCB();
 						break;
@@ -974,13 +912,11 @@ namespace Starter {
 		}
 
 		private void PLFile_MouseLeave(object sender, EventArgs eArgs) {
-			IDisp sp;
-			sp = sDisp;
-			if (sp != null) {
+			if (sDisp != null) {
 				if (iMode != InMode.FILE) {
-					DispInput(sp, false);
+					DispInput(sDisp, false);
 				} else {
-					DispFile(sp, false);
+					DispFile(sDisp, false);
 				}
 				sDisp = null;
 				bg.Render();
@@ -992,12 +928,7 @@ namespace Starter {
 		------------------------------------------------------*/
 		//現在のクライアントウィンドウの大きさを利用してグラフィックの大きさを調整する
 		private void PLFile_Resize(object sender, EventArgs eArgs) {
-			Rectangle rt;
-			Point pt = new Point(0, 0);
-
-			Size sz = PLFile.Size;
-
-			rt = new Rectangle(pt, sz);
+			Rectangle rt = new Rectangle(Point.Empty, PLFile.Size);
 			if (bg != null) bg.Dispose();
 			bg = BufferedGraphicsManager.Current.Allocate(PLFile.CreateGraphics(), rt);
 		}
@@ -1015,7 +946,7 @@ namespace Starter {
 		private void InputFromCB() {
 			if (CBInput.Tag != null) {
 				CBInput.Visible = false;
-				SaveCBInput(((UCBox)CBInput).Text);
+				SaveCBInput(CBInput.Text);
 				CBInput.Tag = null;
 				CBInput.Items.Clear();
 				bg.Render();
@@ -1030,7 +961,7 @@ namespace Starter {
 			CBInput.Visible = false;
 			rt = sDisp.GetRect();
 
-			if (CBInput.Tag != null) str = ((UCBox)CBInput).Text;
+			if (CBInput.Tag != null) str = CBInput.Text;
 
 
 			switch (((IItem)sDisp).GetType()) {
@@ -1045,8 +976,7 @@ namespace Starter {
 					CBInput.Items.AddRange(GetItem(ModeType.SELECT, (object)sDisp.GetID()).GetString((short)IK_SEL.SEL).Split(SPARY, StringSplitOptions.RemoveEmptyEntries));
 					break;
 				case (short)Disp.INI:
-					Rectangle r = new Rectangle(rt.X - 2, rt.Y - 2, rt.Width + 4, rt.Height + 4);
-					rt = r;
+					rt = new Rectangle(rt.X - 2, rt.Y - 2, rt.Width + 4, rt.Height + 4);
 					SetCBInput(rt, GetComIn(sDisp.GetID()), dispAry.IndexOf(sDisp));
 					CBInput.Items.AddRange(GetCominSelect(sDisp.GetID()));
 					CominExpUpdate(sDisp.GetID());
@@ -1066,9 +996,8 @@ namespace Starter {
 			if (r.Width < 40) r.Width = 40;
 			tx = PLFile.Width - 40;
 			if (r.Right > tx) r.X = PLFile.Width + (-40 - r.Width);
-			((UCBox)CBInput).Text = text;
-			Point pt = r.Location;
-			CBInput.Location = pt;
+			CBInput.Text = text;
+			CBInput.Location = r.Location;
 			CBInput.Width = r.Width;
 			CBInput.Visible = true;
 			CBInput.Focus();
@@ -1077,8 +1006,7 @@ namespace Starter {
 		}
 
 		private void SaveCBInput(string text) {
-			IDisp disp;
-			disp = (IDisp)CBInput.Tag;
+			IDisp disp = (IDisp)CBInput.Tag;
 			switch (((IItem)disp).GetType()) {
 				case (short)Disp.SLC:
 					if (SetSelIn(GetDispInd(disp), text)) {
@@ -1098,9 +1026,7 @@ namespace Starter {
 		private void InputNextFocus(bool next) {
 			int n;
 			int w = Math.Max(dispAry.Count-2, 0);
-			int d = 1;
-			if (!next) d = -d;
-			n = CBInput.TabIndex + d;
+			n = CBInput.TabIndex + (next ? 1 : -1);
 			if (n < 0) {
 				n = w;
 			} else if (n > w) {
@@ -1113,7 +1039,7 @@ namespace Starter {
 		//選択画面　含 初期化
 		//次へボタンダウンによって引き起こされる状態までの切り替え
 		private void ChangeMode(InMode mode, short ind, bool next) {
-			bool s = (mode != iMode) ? true : false;
+			bool s = mode != iMode;
 			if (s || ILGetSelInd(mode) != ind) {
 				PLFile.SuspendLayout();
 				PLInput.SuspendLayout();
@@ -1135,14 +1061,12 @@ namespace Starter {
 					switch (iMode) {
 						case InMode.NN:
 							uFlowHL.Visible = false;
-							Size sz1 = new Size(600, 750);
-							PLFile.Size = sz1;
+							PLFile.Size = new Size(600, 750);
 							TLPSetWid(1, 620);
 							break;
 						case InMode.FILE:
 							uFlowHL.Visible = false;
-							Size sz = new Size(600, 750);
-							PLFile.Size = sz;
+							PLFile.Size = new Size(600, 750);
 							TLPSetWid(1, 620);
 							uilAry[(short)iMode].AllLeave();
 							break;
@@ -1158,8 +1082,7 @@ namespace Starter {
 				}
 
 				//preInitial
-				Point ptx = new Point(0, 0);
-				PLInput.AutoScrollPosition = ptx;
+				PLInput.AutoScrollPosition = new Point(0, 0);
 				ILSetSelectInd(ind);
 				sDisp = null;
 
@@ -1202,20 +1125,15 @@ namespace Starter {
 		private void InModeToStart() {
 			dispAry.Clear();
 			Graphics g = bg.Graphics;
-			Color c = PLInput.BackColor;
-			g.Clear(c);
+			g.Clear(PLInput.BackColor);
 
 			int pHw = PLFile.Width / 2;
 			Font f = new Font(this.Font.FontFamily, 20f);
 			SizeF wt = g.MeasureString( NAME, f );
-			int wid;
-			wid = 20 + (int)(wt.Width * 0.5);
+			int wid = 20 + (int)(wt.Width * 0.5);
 			int dx = (pHw - wid);
 			Rectangle r = new Rectangle( dx, 30, wid<<1, 40 );
-			Color c1, c2;
-			c2 = Color.White;
-			c1 = Color.FromArgb(180, 180, 180);
-			GP.InOutRect(g, 5f, r, c1, c2, false);
+			GP.InOutRect(g, 5f, r, Color.FromArgb(180, 180, 180), Color.White, false);
 			r.X = dx + 20;
 			r.Y += 3;
 			g.DrawString(NAME, f, Brushes.Black, r, dispSF);
@@ -1259,8 +1177,7 @@ namespace Starter {
 		}
 
 		private void InModeToCond(bool next) {
-			int ind;
-			ind = ILGetSelInd(InMode.COND);
+			int ind = ILGetSelInd(InMode.COND);
 			while (ind >= 0) {
 				if (ind >= GetItemCnt(ModeType.COND)) {
 					//入力
@@ -1302,9 +1219,8 @@ namespace Starter {
 		//カーソルイベント
 
 		private void ChangeDispInput(IDisp disp) {
-			IDisp dp = sDisp;
-			if (dp != disp) {
-				DispInput(dp, false);
+			if (sDisp != disp) {
+				DispInput(sDisp, false);
 				sDisp = disp;
 				DispInput(disp, true);
 				bg.Render();
@@ -1314,8 +1230,7 @@ namespace Starter {
 		private void DispInput(IDisp disp, bool select) {
 			if (disp != null) {
 				if (disp.GetID() < 0) {
-					Rectangle rt = disp.GetRect();
-					DispNextBtn(rt, select);
+					DispNextBtn(disp.GetRect(), select);
 				} else {
 					switch (((IItem)disp).GetType()) {
 						case (short)Disp.COND:
@@ -1337,15 +1252,13 @@ namespace Starter {
 			SizeF snz = g.MeasureString(str, this.Font);
 			r.Width = (int)snz.Width + 5;
 			r.Height = (int)snz.Height + 3;
-			Color fc = Color.White;
 			if (select) {
 				sc = Color.FromArgb(255, 255, 120);
 			} else {
 				sc = Color.FromArgb(200, 200, 200);
 			}
-			GP.InOutRect(g, 1f, r, sc, fc, false);
-			RectangleF f = r;
-			g.DrawString(str, PLFile.Font, Brushes.Black, f, lineSF);
+			GP.InOutRect(g, 1f, r, sc, Color.White, false);
+			g.DrawString(str, PLFile.Font, Brushes.Black, r, lineSF);
 		}
 
 		//ページ上部のタイトル欄の出力
@@ -1357,13 +1270,11 @@ namespace Starter {
 			g.DrawRectangle(p, r);
 			r.X += 5;
 			r.Width -= 10;
-			RectangleF f = r;
-			g.DrawString(text, PLFile.Font, Brushes.Black, f, dispSF);
+			g.DrawString(text, PLFile.Font, Brushes.Black, r, dispSF);
 
 			r.Y = r.Bottom + 10;
 			r.X += 10;
-			PointF pt = r.Location;
-			g.DrawString(exp, PLFile.Font, Brushes.Black, pt);
+			g.DrawString(exp, PLFile.Font, Brushes.Black, r.Location);
 		}
 
 		private int DrawTable(string title, int wid1, string[] tAry, string[][] strAry, Rectangle r) {
@@ -1374,7 +1285,6 @@ namespace Starter {
 			string[] ary;
 			string str;
 			int x, x2, wid;
-			RectangleF rf;
 			Font f1 = new Font( this.Font.FontFamily, this.Font.Size + 1, FontStyle.Bold);
 			r.Height = 20;
 			g.DrawString(title, f1, b, r, dispSF);
@@ -1390,8 +1300,7 @@ namespace Starter {
 				g.FillRectangle(b, r);
 				g.DrawRectangle(p, r);
 				b.Color = Color.Black;
-				RectangleF f = r;
-				g.DrawString(tAry[i], f2, b, f, dispSF);
+				g.DrawString(tAry[i], f2, b, r, dispSF);
 				r.X = x2;
 				r.Width = tr;
 			}
@@ -1406,17 +1315,14 @@ namespace Starter {
 					str = ary[n];
 					SizeF szf = g.MeasureString(str, this.Font, r.Width);
 					r.Height = (int)szf.Height + 5;
-					rf = r;
-					g.DrawString(str, this.Font, b, rf, dispSF);
+					g.DrawString(str, this.Font, b, r, dispSF);
 					g.DrawLine(p, r.X, r.Bottom, r.Right, r.Bottom);
 					r.Y = r.Bottom;
 				}
 				str = ary[0];
 				int h = r.Bottom - y;
-				Rectangle r1 = new Rectangle(x, y, wid1, h - r.Height);
-				r = r1;
-				rf = r;
-				g.DrawString(str, this.Font, b, rf, dispSF);
+				r = new Rectangle(x, y, wid1, h - r.Height);
+				g.DrawString(str, this.Font, b, r, dispSF);
 				g.DrawLine(p, r.X, r.Bottom, r.Right, r.Bottom);
 				r.Y = r.Bottom;
 			}
@@ -1429,19 +1335,16 @@ namespace Starter {
 		//コンボボックスの表示
 		private void DispComin(IDisp disp, bool select) {
 			Color c;
-			Rectangle r;
 			Graphics g = bg.Graphics;
 			string text = GetComIn(disp.GetID());
-			r = disp.GetRect();
-			Color bc = Color.White;
+			Rectangle r = disp.GetRect();
 			if (select) {
 				c = Color.FromArgb(255, 255, 120);
 			} else {
 				c = Color.White;
 			}
-			GP.InOutRect(g, 1f, r, c, bc, true);
-			RectangleF rectf = r;
-			g.DrawString(text, PLFile.Font, Brushes.Black, rectf, lineSF);
+			GP.InOutRect(g, 1f, r, c, Color.White, true);
+			g.DrawString(text, PLFile.Font, Brushes.Black, r, lineSF);
 		}
 
 		//全てのコンボボックスの表示
@@ -1450,13 +1353,11 @@ namespace Starter {
 			int y1, mode;
 			Color coutl;
 			string s1, s2;
-			Color cback = GetSetColor(CKEY.MODE, (int)CK_MODE.CIN_BC);
-			g.Clear(cback);
+			g.Clear(GetSetColor(CKEY.MODE, (int)CK_MODE.CIN_BC));
 			dispAry.Clear();
 
 			mode = ILGetSelInd(InMode.COMIN);
-			Padding pt = PLFile.Padding;
-			y1 = pt.Top;
+			y1 = PLFile.Padding.Top;
 			switch (mode) {
 				case 0:
 					DrawText("提出年月日", y1);
@@ -1712,7 +1613,6 @@ namespace Starter {
 		//ドロップダウンの列挙
 		private string[] GetCominSelect(int id) {
 			string stack = GetComIn(id) + ":";
-			string cm;
 			string[] strary;
 			switch (id) {
 				case 0:
@@ -1721,8 +1621,7 @@ namespace Starter {
 				case 36:
 				case 39:
 					for (int n = 18; n < 30; ++n) {
-						cm = n.ToString();
-						stack = stack + cm + ":";
+						stack = stack + n + ":";
 					}
 					break;
 				case 1:
@@ -1733,8 +1632,7 @@ namespace Starter {
 				case 37:
 				case 40:
 					for (int n = 1; n < 13; ++n) {
-						cm = n.ToString();
-						stack = stack + cm + ":";
+						stack = stack + n + ":";
 					}
 					break;
 				case 2:
@@ -1745,8 +1643,7 @@ namespace Starter {
 				case 38:
 				case 41:
 					for (int n = 1; n < 32; ++n) {
-						cm = n.ToString();
-						stack = stack + cm + ":";
+						stack = stack + n + ":";
 					}
 					break;
 				case 3:
@@ -1838,11 +1735,9 @@ namespace Starter {
 				c1 = Color.White;
 			}
 			Rectangle r = disp.GetRect();
-			Color c4 = Color.White;
-			GP.InOutCrcl(g, 1f, r, c1, c4, true);
+			GP.InOutCrcl(g, 1f, r, c1, Color.White, true);
 			if (GetCondCheck(ILGetSelInd(InMode.COND), disp.GetID())) {
-				Rectangle r1 = new Rectangle(r.X + PageLayout.DotInset, r.Y + PageLayout.DotInset, r.Width - (PageLayout.DotInset << 1), r.Height - (PageLayout.DotInset << 1));
-				r = r1;
+				r = new Rectangle(r.X + PageLayout.DotInset, r.Y + PageLayout.DotInset, r.Width - (PageLayout.DotInset << 1), r.Height - (PageLayout.DotInset << 1));
 				g.FillEllipse(Brushes.Blue, r);
 			}
 		}
@@ -1854,30 +1749,21 @@ namespace Starter {
 			string[] strAry;
 			IItem item;
 			string t1, ex;
-			int selInd;
-			Color cm = GetSetColor(CKEY.MODE, (int)CK_MODE.CND_BC);
-			g.Clear(cm);
+			g.Clear(GetSetColor(CKEY.MODE, (int)CK_MODE.CND_BC));
 			dispAry.Clear();
 
-			selInd = ILGetSelInd(InMode.COND);
-			item = GetItem(ModeType.COND, selInd);
+			item = GetItem(ModeType.COND, ILGetSelInd(InMode.COND));
 			t1 = item.GetString((short)IK_CND.TL);
 			ex = item.GetString((short)IK_CND.EXP);
 			string str = "右記の説明をよく読み、該当する答えをクリックで選択してください。";
-			Color ca = GetSetColor(CKEY.MODE, (int)CK_MODE.CND_FR);
-			DrawTitle(t1, str, ca);
+			DrawTitle(t1, str, GetSetColor(CKEY.MODE, (int)CK_MODE.CND_FR));
 			UHLUpdate(ex, t1, true);
 			strAry = item.GetString((short)IK_CND.A).Split(SPARY, StringSplitOptions.RemoveEmptyEntries);
-			i = 0;
-			if (0 < strAry.Length) {
-				do {
-					DrawCheck(strAry[i], i);
-					++i;
-				} while (i < strAry.Length);
+			for (i = 0; i < strAry.Length; ++i) {
+				DrawCheck(strAry[i], i);
 			}
 
-			Padding pn = PLFile.Padding;
-			DrawNextBtn(pn.Left, (i + 4) * 50);
+			DrawNextBtn(PLFile.Padding.Left, (i + 4) * 50);
 		}
 
 		/*------------------------------------------------------
@@ -1900,13 +1786,12 @@ namespace Starter {
 			g.FillRectangle(b, r);
 			b.Dispose();
 			DispExp(r, true);
-			RectangleF f = r;
 			if (!uFlowHL.UseWaitCursor) {
 				txt = "説明ON";
 			} else {
 				txt = "説明OFF";
 			}
-			g.DrawString(txt, PLFile.Font, Brushes.Black, f, dispSF);
+			g.DrawString(txt, PLFile.Font, Brushes.Black, r, dispSF);
 		}
 
 		/*------------------------------------------------------
@@ -1932,57 +1817,42 @@ namespace Starter {
 					switch (((IItem)disp).GetType()) {
 						case (short)Disp.TXT:
 							str = GetComIn(ind);
-							vt = (!String.IsNullOrEmpty(disp.GetString(0))) ? true : false;
+							vt = !String.IsNullOrEmpty(disp.GetString(0));
 							break;
 						case (short)Disp.SLC:
-							Rectangle er = disp.GetRect();
-							g.FillRectangle(Brushes.White, er);
-							Color ccol, cs =    GetSetColor(CKEY.DISP, (int)CK_DISP.SELFCS);
-							Color ck = GetSetColor(CKEY.DISP, (int)CK_DISP.SEL);
+							g.FillRectangle(Brushes.White, r);
+							Color ccol;
 							if (select) {
-								ccol = cs;
+								ccol = GetSetColor(CKEY.DISP, (int)CK_DISP.SELFCS);
 							} else {
-								ccol = ck;
+								ccol = GetSetColor(CKEY.DISP, (int)CK_DISP.SEL);
 							}
-							Pen sp = new Pen(ccol, (float)2);
+							Pen sp = new Pen(ccol, 2f);
 							sp.Alignment = System.Drawing.Drawing2D.PenAlignment.Inset;
 							g.DrawRectangle(sp, r);
 							sp.Dispose();
 							int dind = GetDispInd(disp);
 							if (dind < 1) dind = 0;
 							str = GetSelIn(dind);
-							vt = String.IsNullOrEmpty(disp.GetString(0)) ? false : true;
+							vt = !String.IsNullOrEmpty(disp.GetString(0));
 							break;
 						case (short)Disp.CHK:
 							Color cc;
-							Color c9 = GetSetColor(CKEY.DISP, (int)CK_DISP.CHKFCS), c8 = GetSetColor(CKEY.DISP, (int)CK_DISP.CHK);
 							if (select) {
-								cc = c9;
+								cc = GetSetColor(CKEY.DISP, (int)CK_DISP.CHKFCS);
 							} else {
-								cc = c8;
+								cc = GetSetColor(CKEY.DISP, (int)CK_DISP.CHK);
 							}
-							Pen p2 = new Pen(cc, (float)2);
+							Pen p2 = new Pen(cc, 2f);
 							g.DrawRectangle(p2, r);
 							p2.Dispose();
 							if (GetCheckIn(disp, GetFileID()) <= 0) {
 								return;
 							}
-							cc = Color.Blue;
 							vt = !String.IsNullOrEmpty(disp.GetString(0));
-							Pen p = new Pen(cc, (float)2);
+							Pen p = new Pen(Color.Blue, 2f);
 							if (vt) {
-								pt = new Point[3];
-
-								int wid = r.Height / 2;
-								Point pC;
-								Point pb = new Point(r.X, r.Y + wid);
-								pt[0] = pb;
-
-								wid = r.Width / 3;
-								Point pe = new Point(r.X + wid, r.Bottom);
-								pt[1] = pe;
-								pC = new Point(r.Right, r.Y);
-								pt[2] = pC;
+								pt = new Point[] { new Point(r.X, r.Y + r.Height / 2), new Point(r.X + r.Width / 3, r.Bottom), new Point(r.Right, r.Y) };
 								g.DrawLines(p, pt);
 							} else {
 								g.DrawEllipse(p, r);
@@ -1990,12 +1860,10 @@ namespace Starter {
 							p.Dispose();
 							return;
 						case (short)Disp.EFL:
-							bool exE = (expDisp == disp) ? true : false;
-							DispExp(r, exE);
+							DispExp(r, expDisp == disp);
 							return;
 					}
-					Color col = Color.Blue;
-					DispString(g, vt, str, r, col);
+					DispString(g, vt, str, r, Color.Blue);
 				}
 			}
 		}
@@ -2038,8 +1906,7 @@ namespace Starter {
 			Font f0 = font;
 			font = new Font(font.FontFamily, (float)((double)font.Size * (double)i));
 			if (f0 != this.Font) f0.Dispose();
-			RectangleF f3 = r;
-			using (SolidBrush b = new SolidBrush(c)) g.DrawString(text, font, b, f3, sf);
+			using (SolidBrush b = new SolidBrush(c)) g.DrawString(text, font, b, r, sf);
 			font.Dispose();
 			sf.Dispose();
 		}
@@ -2049,14 +1916,7 @@ namespace Starter {
 			Color c;
 			Graphics g = bg.Graphics;
 
-			pt = new Point[3];
-			Point po1, po2;
-			Point po3 = r.Location;
-			pt[0] = po3;
-			po2 = new Point(r.X, r.Y + 7);
-			pt[1] = po2;
-			po1 = new Point(r.X + 7, r.Y);
-			pt[2] = po1;
+			pt = new Point[] { r.Location, new Point(r.X, r.Y + 7), new Point(r.X + 7, r.Y) };
 			c = GetSetColor(CKEY.DISP, (int)CK_DISP.EXP);
 			using (SolidBrush b = new SolidBrush(c)) g.FillPolygon(b, pt);
 			if (select) {
@@ -2071,7 +1931,6 @@ namespace Starter {
 			short mx, mn;
 			IEnumerator etr;
 			IDisp em;
-			bool b;
 			if (sFSet != null) {
 				Graphics g = bg.Graphics;
 
@@ -2085,12 +1944,9 @@ namespace Starter {
 				}
 				for (mn = 0; mn < mx; ++mn) {
 					etr = GetFileEnm(mn);
-					if (etr.MoveNext()) {
-						do {
-							em = (IDisp)etr.Current;
-							b = (sDisp == em) ? true : false;
-							DispFile(em, b);
-						} while (etr.MoveNext());
+					while (etr.MoveNext()) {
+						em = (IDisp)etr.Current;
+						DispFile(em, sDisp == em);
 					}
 				}
 
@@ -2099,10 +1955,8 @@ namespace Starter {
 		}
 
 		private bool AllLeave() {
-			IDisp sp;
-			sp = sDisp;
-			if (sp == null) return false;
-			DispFile(sp, false);
+			if (sDisp == null) return false;
+			DispFile(sDisp, false);
 			sDisp = null;
 			return true;
 		}
@@ -2578,9 +2432,7 @@ namespace Starter {
 				rt1.Y += 25;
 				rt1.Height = sf.Height + 5;
 				g.DrawString(txt, this.Font, Brushes.Black, rt1);
-				double dx;
-				dx = rt1.Y;
-				rt1.Y = rt1.Height + (float)dx;
+				rt1.Y = rt1.Height + rt1.Y;
 				rt1.Height = 15;
 			}
 			printInd = 0;
@@ -2654,27 +2506,22 @@ namespace Starter {
 					if (!GetCondCheck(od)) return false;
 					break;
 			}
-			ChangeMode((InMode)((SendParam)sp).mode, (short)((SendParam)sp).item, true);
+			ChangeMode((InMode)n, (short)m, true);
 			return true;
 		}
 
 		private void InitUIL() {
 			uilAry = new UItemList[3];
 			UItemList uil;
-			int n = 0;
-			do {
+			for (int n = 0; n < 3; ++n) {
 				uil = new UItemList(Del_ILReceive, Del_ILGet);
 				uil.Font = new Font(FontFamily.GenericSerif, 10, FontStyle.Bold);
-				Padding pd = new Padding(FL_PAD);
-				uil.Padding = pd;
+				uil.Padding = new Padding(FL_PAD);
 				uil.SetMode((short)n);
 				uil.SetRegion(FL_ITEMH, FL_BDH);
-				int i;
-				i = n << 1;
-				Color c = GetSetColor(CKEY.MODE, i+1);
-				uil.BackColor = c;
-				Color f = GetSetColor(CKEY.MODE, i);
-				uil.ForeColor = f;
+				int i = n << 1;
+				uil.BackColor = GetSetColor(CKEY.MODE, i+1);
+				uil.ForeColor = GetSetColor(CKEY.MODE, i);
 				switch (n) {
 					case (int)InMode.COND:
 						uil.SetHead(30, "使用書類選択");
@@ -2692,8 +2539,7 @@ namespace Starter {
 				uilAry[n] = uil;
 				PLItemList.Controls.Add(uil);
 				PLItemList.Controls.SetChildIndex(uil, 0);
-				++n;
-			} while (n < 3);
+			}
 		}
 
 		private void ILSetSelectInd(int selInd) {
@@ -2776,8 +2622,7 @@ namespace Starter {
 		private object Del_HLGet(ValueType gp) {
 			CKEY c;
 			GetParam p = (GetParam)gp;
-			GetCode g = p.get;
-			switch (g) {
+			switch (p.get) {
 				case GetCode.CLB:
 					return GetHlnkKeys();
 				default:
@@ -2796,13 +2641,9 @@ namespace Starter {
 				Controls.SetChildIndex(Controls[key], 0);
 			} else {
 				string t, at;
-				int i;
-				UHelpLink uHL;
-				uHL = new UHLFlow(Del_HLReceive, Del_HLGet);
-				Color c = uFlowHL.BackColor;
-				uHL.BackColor = c;
-				Color fc = uFlowHL.ForeColor;
-				uHL.ForeColor = fc;
+				UHelpLink uHL = new UHLFlow(Del_HLReceive, Del_HLGet);
+				uHL.BackColor = uFlowHL.BackColor;
+				uHL.ForeColor = uFlowHL.ForeColor;
 				uHL.Font = uFlowHL.Font;
 				IItem il = GetItem(ModeType.HLNK, key);
 				t = "【内容】\r\n" + il.GetString((short)IK_HLNK.ITEM);
@@ -2822,21 +2663,12 @@ namespace Starter {
 				uHL.Update(t, key);
 
 				if (pt.X < 0) {
-					Padding p = this.Padding;
-					int i1 = -30 - uHL.Width - uFixHL.Width - p.All;
-					pt.X = this.Width + i1;
-				} else {
-					int ietw = pt.X + uHL.Width;
-					if (this.Width < ietw) {
-						int ws = -30 - uHL.Width;
-						pt.X = this.Width + ws;
-					}
+					pt.X = this.Width - 30 - uHL.Width - uFixHL.Width - this.Padding.All;
+				} else if (this.Width < pt.X + uHL.Width) {
+					pt.X = this.Width - 30 - uHL.Width;
 				}
-				i = pt.Y + uHL.Height + 30;
-				if (i > this.Height) {
-					Padding p = this.Padding;
-					int cc = -30 - uHL.Height - p.All;
-					pt.Y = this.Height + cc;
+				if (pt.Y + uHL.Height + 30 > this.Height) {
+					pt.Y = this.Height - 30 - uHL.Height - this.Padding.All;
 				}
 				uHL.Location = pt;
 				this.Controls.Add(uHL);
@@ -2854,12 +2686,9 @@ namespace Starter {
 		}
 
 		private void DispFHL() {
-			byte f;
-			f = (byte)(!uFlowHL.UseWaitCursor ? 1 : 0);
-			uFlowHL.UseWaitCursor = (f!=0);
+			uFlowHL.UseWaitCursor = !uFlowHL.UseWaitCursor;
 			if (TSInput.Items.Count > 3) {
-				f = (byte)(!uFlowHL.UseWaitCursor ? 1 : 0);
-				((ToolStripButton)TSInput.Items[3]).Checked = (f!=0);
+				((ToolStripButton)TSInput.Items[3]).Checked = !uFlowHL.UseWaitCursor;
 			}
 			if (uFlowHL.UseWaitCursor) uFlowHL.Visible = false;
 			expDisp = null;
@@ -2942,11 +2771,9 @@ namespace Starter {
 				switch (cKey) {
 				case (int)CK_IL.ITM:
 				case (int)CK_IL.SEL:
-					short m = 0;
-					do {
+					for (short m = 0; m < 3; ++m) {
 						uilAry[m].AllDisp();
-						++m;
-					} while (m < 3);
+					}
 					break;
 				}
 				break;
@@ -2985,13 +2812,10 @@ namespace Starter {
 		}
 
 		private void DispUCE() {
-			UControl uce = uCEdit;
-			if (uce == null) {
+			if (uCEdit == null) {
 				InitUCE();
 			} else {
-				byte fl;
-				fl = (byte)(!uce.Visible ? 1 : 0);
-				uCEdit.Visible = (fl!=0);
+				uCEdit.Visible = !uCEdit.Visible;
 			}
 		}
 
