@@ -329,9 +329,8 @@ public class UColorEdit : UControl {
 			// Non-negative indices are legend entries. Selecting one redraws the old and the new
 			// entry and the restore button.
 			if (this.mmInd >= 0) {	//	色凡例ボタン領域
-				int osInd = this.selInd;
-				if (osInd != this.mmInd) {
-					int prInd = osInd;
+				int prInd = this.selInd;
+				if (prInd != this.mmInd) {
 					this.selInd = this.mmInd;
 					this.ItemDisp(prInd, false);
 					this.ItemDisp(this.mmInd, true);
@@ -352,31 +351,13 @@ public class UColorEdit : UControl {
 				this.CloseBtnDisp(select);
 				break;
 			case (int)EUBtn.MONO:
-				int msel;
-				if (select) {
-					msel = 1;
-				} else {
-					msel = 0;
-				}
-				this.MonoSelDisp((short)msel);
+				this.MonoSelDisp((short)(select ? 1 : 0));
 				break;
 			case (int)EUBtn.COLOR:
-				int csel;
-				if (select) {
-					csel = 1;
-				} else {
-					csel = 0;
-				}
-				this.ColorSelDisp((short)csel);
+				this.ColorSelDisp((short)(select ? 1 : 0));
 				break;
 			case (int)EUBtn.GRAY:
-				int ssel;
-				if (select) {
-					ssel = 1;
-				} else {
-					ssel = 0;
-				}
-				this.GraySelDisp((short)ssel);
+				this.GraySelDisp((short)(select ? 1 : 0));
 				break;
 			case (int)EUBtn.PALET:
 				this.PaletDisp(select);
@@ -470,7 +451,6 @@ public class UColorEdit : UControl {
 	/// triangle marks the committed value and the blue one marks the preview.
 	/// </summary>
 	private void MonoSelDisp(short s) {
-		byte ps;
 		Color c;
 		int spInd;
 		Graphics gra = this.bg.Graphics;
@@ -491,9 +471,8 @@ public class UColorEdit : UControl {
 			}
 			this.GrayDisp(spInd, this.colorInd);
 			this.ColorDisp(spInd, this.grayInd);
-			ps = (byte)((s > 0) ? 1 : 0);
 			// A preview (s > 0) sends the live colour; otherwise the set colour is reported.
-			this.MakePalet(spInd, this.grayInd, this.colorInd, ps > 0);
+			this.MakePalet(spInd, this.grayInd, this.colorInd, s > 0);
 		}
 	}
 
@@ -543,7 +522,6 @@ public class UColorEdit : UControl {
 	}
 //
 	private void GraySelDisp(short s) {
-		byte ps;
 		Color c;
 		int spInd;
 		Graphics gra = this.bg.Graphics;
@@ -564,8 +542,7 @@ public class UColorEdit : UControl {
 				spInd = this.grayInd;
 			}
 			this.ColorDisp(this.monoInd, spInd);
-			ps = (byte)((s > 0) ? 1 : 0);
-			this.MakePalet(this.monoInd, spInd, this.colorInd, ps > 0);
+			this.MakePalet(this.monoInd, spInd, this.colorInd, s > 0);
 		}
 	}
 
@@ -625,7 +602,6 @@ public class UColorEdit : UControl {
 	}
 //
 	private void ColorSelDisp(short s) {
-		byte ps;
 		Color c;
 		int spInd;
 		Graphics gra = this.bg.Graphics;
@@ -645,8 +621,7 @@ public class UColorEdit : UControl {
 				spInd = this.colorInd;
 			}
 			this.GrayDisp(this.monoInd, spInd);
-			ps = (byte)((s > 0) ? 1 : 0);
-			this.MakePalet(this.monoInd, this.grayInd, spInd, ps > 0);
+			this.MakePalet(this.monoInd, this.grayInd, spInd, s > 0);
 		}
 	}
 

@@ -60,10 +60,9 @@ public class UHLFlow : UHelpLink {
 			else
 				return -1;
 		}
-		int lft;
 		if(pt.Y < headH && 
 			pt.Y > Padding.Top && 
-			pt.X > (lft = Width - BSIZE - Padding.Right))
+			pt.X > Width - BSIZE - Padding.Right)
 			return (int)EUBtn.CLOSE;
 
 		if(pt.Y > HBDWID+headH){
